@@ -7,7 +7,6 @@ using Microsoft.JSInterop;
 using Galvelin.Client.Pages.Auth;
 using Galvelin.Client.Shared;
 using Galvelin.Component.Services;
-using Galvelin.Shared.Global;
 using Galvelin.Shared.Resources;
 using System.Reflection;
 

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.JSInterop;
 using Microsoft.Extensions.Localization;
 using Galvelin.Component.Services;
-using Galvelin.Shared.Global;
 using Galvelin.Shared.Resources;
 
 namespace Galvelin.Client

@@ -7,7 +7,6 @@ using Microsoft.Extensions.Localization;
 using Galvelin.Component.Services;
 using Galvelin.Shared.Models;
 using Galvelin.Shared;
-using static Galvelin.Shared.Helpers.Helper;
 using Microsoft.JSInterop;
 
 namespace Galvelin.Client.Pages

@@ -6,8 +6,6 @@ using Microsoft.JSInterop;
 using Galvelin.Component.Helpers;
 using Galvelin.Component.Services;
 using Galvelin.CommonModel;
-using Galvelin.CommonModel.Enum;
-using Galvelin.Shared.Auth;
 using Galvelin.Shared.Models;
 using Galvelin.Shared.Resources;
 

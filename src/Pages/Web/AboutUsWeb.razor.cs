@@ -2,11 +2,9 @@ using Microsoft.AspNetCore.Components;
 using Galvelin.Shared.Resources;
 using Microsoft.Extensions.Localization;
 using Galvelin.Component.Services;
-using static Galvelin.Shared.Helpers.Helper;
 using Microsoft.JSInterop;
 using Galvelin.Shared.Models;
 using Galvelin.Client.Shared;
-using Galvelin.Client.Pages.Additional;
 
 namespace Galvelin.Client.Pages.Web
 {

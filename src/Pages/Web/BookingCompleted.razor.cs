@@ -6,11 +6,9 @@ using Microsoft.Extensions.Localization;
 using Galvelin.Component.Services;
 using Galvelin.Shared.Models;
 using Galvelin.Shared;
-using static Galvelin.Shared.Helpers.Helper;
 using Galvelin.Shared.Helpers;
 using System.Net.Http;
 using Microsoft.JSInterop;
-using Galvelin.Client.Pages.Additional;
 using Galvelin.Client.Shared;
 
 namespace Galvelin.Client.Pages.Web

@@ -219,14 +219,13 @@ namespace Galvelin.Client.Pages.Dashboard.Activity
 			builder.OpenElement(9, "table");
 			builder.AddAttribute(10, "class", "table table-responsive");
 			builder.AddAttribute(11, "style", "overflow-x:auto");
-			builder.CloseRegion();
 		}
 
 
 		/// <summary>
 		/// This must close exactly the five elements OpenTableCard opens: the col-12 div, the card
-		/// div, the card-body div, the inner col-12 div and the table. The caller closes tbody
-		/// before calling this.
+		/// div, the card-body div, the inner col-12 div and the table, then the region it opened.
+		/// The caller closes tbody before calling this.
 		/// </summary>
 		private static void CloseTableCard(RenderTreeBuilder builder)
 		{
@@ -235,6 +234,7 @@ namespace Galvelin.Client.Pages.Dashboard.Activity
 			builder.CloseElement();
 			builder.CloseElement();
 			builder.CloseElement();
+			builder.CloseRegion();
 		}
 
 

@@ -55,7 +55,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             builder.AddAttribute(4, "ChildContent", (RenderFragment)(content =>
             {
                 content.OpenComponent<Grid<Event>>(5);
-                content.AddAttribute(6, "DivClass", "m-0");
+                content.AddAttribute(6, "Class", "m-0");
                 content.AddAttribute(7, "TableClass", "table-striped");
                 content.AddAttribute(8, "Items", Data);
                 content.AddAttribute(9, "GridHeader", (RenderFragment)(header =>

@@ -8,7 +8,6 @@ using Galvelin.Component.Services;
 using Galvelin.Shared.Models;
 using Galvelin.Shared.Resources;
 using Galvelin.Shared.Tables;
-using Galvelin.Shared.Utils;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -33,7 +33,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         public int Id { get; set; }
         [Inject] private NavigationManager Nav { get; set; }
         [Inject] private IRestService RestService { get; set; }
-        private News Model { get; set; } = new News();
+        private Galvelin.Shared.Tables.News Model { get; set; } = new Galvelin.Shared.Tables.News();
         private Image ImageRef;
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -171,7 +171,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             {
                 // Replacing Model swaps the object the EditForm binds to, so the form rebuilds its
                 // edit context around the loaded item.
-                Model = await RestService.GetAsync<News>("news/get", "id=" + Id, false);
+                Model = await RestService.GetAsync<Galvelin.Shared.Tables.News>("news/get", "id=" + Id, false);
             }
         }
         /// <summary>
@@ -183,7 +183,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             // ImageRef is set by the reference capture during render, so it exists once the form
             // has rendered.
             Model.MediaID = await ImageRef.UploadImage();
-            var result = await RestService.PostAsync<SuccessResponse, News>("news/save", Model, true);
+            var result = await RestService.PostAsync<SuccessResponse, Galvelin.Shared.Tables.News>("news/save", Model, true);
             // A null result means the save did not succeed; the user stays on the form with their
             // edits intact.
             if (result != null)

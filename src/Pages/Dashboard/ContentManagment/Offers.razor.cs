@@ -48,7 +48,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             builder.AddAttribute(4, "ChildContent", (RenderFragment)(layout =>
             {
                 layout.OpenComponent<Grid<Offer>>(5);
-                layout.AddAttribute(6, "DivClass", "m-0");
+                layout.AddAttribute(6, "Class", "m-0");
                 layout.AddAttribute(7, "TableClass", "table-striped");
                 layout.AddAttribute(8, "Items", Data);
                 layout.AddAttribute(9, "GridHeader", (RenderFragment)(header =>

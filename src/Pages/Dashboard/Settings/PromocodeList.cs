@@ -60,7 +60,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
                 // Data stays null until the first LoadData finishes, so the grid is first rendered
                 // without items.
                 content.AddAttribute(8, "Items", Data);
-                content.AddAttribute(9, "HeaderTemplate", (RenderFragment)(header =>
+                content.AddAttribute(9, "GridHeader", (RenderFragment)(header =>
                 {
                     header.OpenElement(10, "th");
                     header.AddAttribute(11, "scope", "col");
@@ -77,7 +77,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
                     header.CloseElement();
                     header.CloseElement();
                 }));
-                content.AddAttribute(21, "RowTemplate", (RenderFragment<Promocodes>)(context => row =>
+                content.AddAttribute(21, "GridRow", (RenderFragment<Promocodes>)(context => row =>
                 {
                     row.OpenElement(22, "td");
                     row.OpenElement(23, "div");

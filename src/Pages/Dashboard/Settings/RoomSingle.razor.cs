@@ -15,7 +15,6 @@ using System.Threading.Tasks;
 using Galvelin.Component.Services;
 using Galvelin.Component.Helpers;
 using Galvelin.CommonModel;
-using Galvelin.Client.Services;
 using Galvelin.Client.Shared;
 using Microsoft.AspNetCore.Components.Forms;
 using Galvelin.Component;
@@ -188,7 +187,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
                     form.AddAttribute(92, "Class", "m-0");
                     form.AddAttribute(93, "TableClass", "table-striped");
                     form.AddAttribute(94, "Items", Model.Prices);
-                    form.AddAttribute(95, "Header", (RenderFragment)(header =>
+                    form.AddAttribute(95, "GridHeader", (RenderFragment)(header =>
                     {
                         header.OpenElement(96, "th");
                         header.AddAttribute(97, "scope", "col");
@@ -208,7 +207,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
                         header.CloseElement();
                         header.AddMarkupContent(111, "<th style=\"width: 50px\"></th>");
                     }));
-                    form.AddAttribute(112, "Row", (RenderFragment<RoomPrice>)(row => cells =>
+                    form.AddAttribute(112, "GridRow", (RenderFragment<RoomPrice>)(row => cells =>
                     {
                         cells.OpenElement(113, "td");
                         cells.OpenComponent<GridIDnValuePairSelectBox<int?>>(114);
@@ -423,7 +422,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
         /// </summary>
         private async Task AddPrice()
         {
-            if (await RestService.ValidateRow(NewPrice))
+            if (await ValidateRow(NewPrice))
             {
                 Model.Prices.Add(NewPrice);
 

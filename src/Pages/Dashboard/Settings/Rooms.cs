@@ -60,7 +60,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
                 content.AddAttribute(8, "TableClass", "table-striped");
                 // Data is null until the first load completes.
                 content.AddAttribute(9, "Items", Data);
-                content.AddAttribute(10, "HeaderTemplate", (RenderFragment)(header =>
+                content.AddAttribute(10, "GridHeader", (RenderFragment)(header =>
                 {
                     header.OpenElement(11, "th");
                     header.AddAttribute(12, "scope", "col");
@@ -77,7 +77,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
                     header.CloseElement();
                     header.CloseElement();
                 }));
-                content.AddAttribute(22, "RowTemplate", (RenderFragment<Room>)(context => row =>
+                content.AddAttribute(22, "GridRow", (RenderFragment<Room>)(context => row =>
                 {
                     row.OpenElement(23, "td");
                     row.OpenElement(24, "div");

@@ -1,0 +1,41 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
+
+namespace Galvelin.Component
+{
+    /// <summary>
+    /// Card header with the title and an edit icon button.
+    /// </summary>
+    public class CardHeader : ComponentBase
+    {
+        [Parameter]
+        public string Title { get; set; }
+        [Parameter]
+        public EventCallback OnEdit { get; set; }
+
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
+        {
+            builder.OpenElement(0, "div");
+            builder.AddAttribute(1, "class", "card-header");
+            builder.OpenElement(2, "div");
+            builder.AddAttribute(3, "class", "card-head-row");
+            builder.OpenElement(4, "div");
+            builder.AddAttribute(5, "class", "card-title");
+            builder.AddContent(6, Title);
+            builder.CloseElement();
+            builder.OpenElement(7, "div");
+            builder.AddAttribute(8, "class", "card-tools");
+            builder.OpenElement(9, "button");
+            builder.AddAttribute(10, "type", "button");
+            builder.AddAttribute(11, "class", "btn btn-link btn-primary");
+            builder.AddAttribute(12, "title", "Edit");
+            builder.AddAttribute(13, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, OnEdit));
+            builder.AddMarkupContent(14, "<i class=\"fa fa-edit\"></i>");
+            builder.CloseElement();
+            builder.CloseElement();
+            builder.CloseElement();
+            builder.CloseElement();
+        }
+    }
+}

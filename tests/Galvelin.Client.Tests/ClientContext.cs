@@ -1,0 +1,55 @@
+using Blazored.LocalStorage;
+using Bunit;
+using Galvelin.CommonModel;
+using Galvelin.Component.Services;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
+using System.Net.Http.Json;
+
+namespace Galvelin.Client.Tests;
+
+/// <summary>
+/// A bUnit context holding the client's services as Program joins them, with local storage in
+/// memory, the JS calls recorded, and the API stand-in hosted in-process behind RestService.
+/// </summary>
+public class ClientContext : BunitContext
+{
+    public const string Staff = "staff@galvelin.test";
+    public const string StaffPassword = "staff123";
+    public const string Customer = "guest@galvelin.test";
+    public const string CustomerPassword = "guest123";
+
+    public WebApplicationFactory<Galvelin.Api.Program> Api { get; } = new();
+    public MemoryLocalStorage Storage { get; } = new();
+
+    public ClientContext()
+    {
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        Program.ConfigureServices(Services, "http://localhost/api/");
+        Services.AddSingleton<ILocalStorageService>(Storage);
+        Services.AddScoped(sp => Api.CreateDefaultClient(new Uri("http://localhost/api/")));
+    }
+
+    /// <summary>
+    /// Signs in through the API and keeps the answer where the client's auth state provider keeps
+    /// it, so RestService sends its token. Staff sign in to their first branch.
+    /// </summary>
+    public async Task SignIn(string username, string password, int branchId = 0)
+    {
+        using var http = Api.CreateDefaultClient(new Uri("http://localhost/api/"));
+        var answer = await http.PostAsJsonAsync("auth/login", new LoginRequestModel { Username = username, Password = password, ClientID = branchId == 0 ? 0 : 1, BranchID = branchId });
+        answer.EnsureSuccessStatusCode();
+        await Storage.SetItemAsync(RestService.UserStorageKey, await answer.Content.ReadFromJsonAsync<LoginResponseModel>());
+    }
+
+    public Task SignInStaff() => SignIn(Staff, StaffPassword, 1);
+
+    public Task SignInCustomer() => SignIn(Customer, CustomerPassword);
+
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing)
+            Api.Dispose();
+        base.Dispose(disposing);
+    }
+}
