@@ -2,6 +2,7 @@ using Blazored.LocalStorage;
 using Bunit;
 using Galvelin.CommonModel;
 using Galvelin.Component.Services;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using System.Net.Http.Json;
@@ -25,7 +26,12 @@ public class ClientContext : BunitContext
     public ClientContext()
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
+        // Waits span calls to the API, whose first call also starts it: one second is too short
+        // on a busy machine.
+        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
         Program.ConfigureServices(Services, "http://localhost/api/");
+        // bUnit holds a placeholder authorization service, which AuthorizeView refuses.
+        Services.AddScoped<IAuthorizationService, DefaultAuthorizationService>();
         Services.AddSingleton<ILocalStorageService>(Storage);
         Services.AddScoped(sp => Api.CreateDefaultClient(new Uri("http://localhost/api/")));
     }
