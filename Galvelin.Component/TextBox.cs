@@ -22,6 +22,11 @@ namespace Galvelin.Component
         [Parameter]
         public Expression<Func<string>> ValidationFor { get; set; }
 
+        /// <summary>
+        /// The element the value is edited in.
+        /// </summary>
+        protected virtual string ElementName => "input";
+
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             InputHelper.FormGroup(builder, FormGroupClass, Label, BuildInput);
@@ -29,7 +34,7 @@ namespace Galvelin.Component
 
         private void BuildInput(RenderTreeBuilder builder)
         {
-            builder.OpenElement(0, "input");
+            builder.OpenElement(0, ElementName);
             builder.AddMultipleAttributes(1, AdditionalAttributes);
             builder.AddAttribute(2, "class", $"form-control {CssClass}".TrimEnd());
             builder.AddAttribute(3, "value", CurrentValueAsString);

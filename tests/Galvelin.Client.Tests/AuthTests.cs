@@ -1,5 +1,7 @@
 using Bunit;
+using Galvelin.Client.Shared;
 using Galvelin.Component.Services;
+using Microsoft.AspNetCore.Components.Authorization;
 
 namespace Galvelin.Client.Tests;
 
@@ -91,5 +93,19 @@ public class AuthTests
         await page.FindAll("select")[1].ChangeAsync("2");
         await page.FindAll("input[type=password]")[0].ChangeAsync("secret1");
         await page.FindAll("input[type=password]")[1].ChangeAsync("secret1");
+    }
+
+    [Fact]
+    public async Task TheBackOfficeMenuOffersWhatTheUsersRolesOpen()
+    {
+        using var ctx = new ClientContext();
+        await ctx.SignInCustomer();
+        var customer = ctx.Render<CascadingAuthenticationState>(p => p.AddChildContent<NavMenu>());
+        customer.WaitForAssertion(() => Assert.Equal(new[] { "home", "my-bookings" }, customer.FindAll("a.nav-link").Select(a => a.GetAttribute("href"))));
+
+        await ctx.SignInStaff();
+        var staff = ctx.Render<CascadingAuthenticationState>(p => p.AddChildContent<NavMenu>());
+        staff.WaitForAssertion(() => Assert.Equal(15, staff.FindAll("a.nav-link").Count));
+        Assert.DoesNotContain(staff.FindAll("a.nav-link"), a => a.GetAttribute("href") == "my-bookings");
     }
 }
