@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
-using Microsoft.AspNetCore.Components.Web;
 
 namespace Galvelin.Component
 {
@@ -26,13 +25,7 @@ namespace Galvelin.Component
             builder.CloseElement();
             builder.OpenElement(7, "div");
             builder.AddAttribute(8, "class", "card-tools");
-            builder.OpenElement(9, "button");
-            builder.AddAttribute(10, "type", "button");
-            builder.AddAttribute(11, "class", "btn btn-link btn-primary");
-            builder.AddAttribute(12, "title", "Edit");
-            builder.AddAttribute(13, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, OnEdit));
-            builder.AddMarkupContent(14, "<i class=\"fa fa-edit\"></i>");
-            builder.CloseElement();
+            GridEdit.IconButton(builder, 9, this, "btn-primary", "Edit", "fa-edit", OnEdit);
             builder.CloseElement();
             builder.CloseElement();
             builder.CloseElement();

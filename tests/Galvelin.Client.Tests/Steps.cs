@@ -74,9 +74,8 @@ internal static class Hotel
     /// </summary>
     public static async Task<HttpClient> Http(this ClientContext ctx, string username, string password, int branchId = 0)
     {
-        var http = ctx.Api.CreateDefaultClient(new Uri("http://localhost/api/"));
-        var answer = await http.PostAsJsonAsync("auth/login", new LoginRequestModel { Username = username, Password = password, ClientID = branchId == 0 ? 0 : 1, BranchID = branchId });
-        http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", (await answer.Content.ReadFromJsonAsync<LoginResponseModel>()).AccessToken);
+        var http = ctx.ApiClient();
+        http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", (await ctx.Login(username, password, branchId)).AccessToken);
         return http;
     }
 
@@ -112,7 +111,7 @@ internal static class Hotel
     /// </summary>
     public static async Task<int> Book(this ClientContext ctx, int priceId, int rooms, DateTime checkIn, int nights, string guestEmail = null, string phone = "5550100009")
     {
-        using var http = guestEmail == null ? await ctx.Http(ClientContext.Customer, ClientContext.CustomerPassword) : ctx.Api.CreateDefaultClient(new Uri("http://localhost/api/"));
+        using var http = guestEmail == null ? await ctx.Http(ClientContext.Customer, ClientContext.CustomerPassword) : ctx.ApiClient();
         var cart = await (await http.PostAsJsonAsync("booking/get-cart-item-details", new CartModel { RoomPriceID = priceId, Carted = rooms, Days = nights }))
             .Content.ReadFromJsonAsync<CartedItemViewModel>();
         var model = new BookingPaymentScreenModel
