@@ -1,12 +1,15 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
+using System.Collections.Generic;
 using System.Globalization;
 
 namespace Galvelin.Component
 {
     /// <summary>
-    /// A select bound to Value like InputSelect; the options come as ChildContent.
+    /// A select bound to Value like InputSelect; the options come as ChildContent. While Value is
+    /// the default, which no option holds, an empty first option is shown, so that what is shown
+    /// is what is sent.
     /// </summary>
     public class CustomSelect<TValue> : InputBase<TValue>
     {
@@ -29,7 +32,13 @@ namespace Galvelin.Component
             builder.AddAttribute(4, "value", CurrentValueAsString);
             builder.AddAttribute(5, "onchange", EventCallback.Factory.CreateBinder<string>(this, value => CurrentValueAsString = value, CurrentValueAsString));
             builder.SetUpdatesAttributeName("value");
-            builder.AddContent(6, ChildContent);
+            if (EqualityComparer<TValue>.Default.Equals(CurrentValue, default))
+            {
+                builder.OpenElement(6, "option");
+                builder.AddAttribute(7, "value", "");
+                builder.CloseElement();
+            }
+            builder.AddContent(8, ChildContent);
             builder.CloseElement();
         }
 

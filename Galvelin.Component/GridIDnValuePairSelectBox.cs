@@ -11,7 +11,8 @@ namespace Galvelin.Component
 {
     /// <summary>
     /// A select over Source (value ID, text Value) bound to Value, without label, for a grid
-    /// cell. A nullable TValue gets an empty first option, so nothing need be chosen.
+    /// cell. A nullable TValue gets an empty first option, so nothing need be chosen; so does a
+    /// value that is none of the options, so that what is shown is what is sent.
     /// </summary>
     public class GridIDnValuePairSelectBox<TValue> : InputBase<TValue>
     {
@@ -36,7 +37,7 @@ namespace Galvelin.Component
             builder.AddAttribute(3, "value", CurrentValueAsString);
             builder.AddAttribute(4, "onchange", EventCallback.Factory.CreateBinder<string>(this, value => CurrentValueAsString = value, CurrentValueAsString));
             builder.SetUpdatesAttributeName("value");
-            if (isNullable)
+            if (isNullable || Source?.Exists(item => item.ID.ToString() == CurrentValueAsString) != true)
             {
                 builder.OpenElement(5, "option");
                 builder.AddAttribute(6, "value", "");

@@ -211,6 +211,7 @@ namespace Galvelin.Api
                 {
                     var account = Tokens.Caller(store, user);
                     var rows = store.Bookings.Where(b => account != null && b.AccountID == account.ID)
+                        .Where(b => string.IsNullOrEmpty(request.SearchString) || b.Details.BookingNo.ToString() == request.SearchString.Trim())
                         .OrderByDescending(b => b.Details.BookingID)
                         .Select(b => new MyBooking { BookingID = b.Details.BookingID, BookingNo = b.Details.BookingNo, Date = b.Details.Date });
                     return Reply.Page(rows, request);

@@ -117,7 +117,8 @@ namespace Galvelin.Api
             promocode.MapPost("/get-all", (PagedListPostModel request, Store store) =>
             {
                 lock (store)
-                    return Reply.Page(store.Promocodes, request);
+                    return Reply.Page(store.Promocodes.Where(p => string.IsNullOrEmpty(request.SearchString)
+                        || (p.Promocode ?? "").Contains(request.SearchString, StringComparison.OrdinalIgnoreCase)), request);
             });
 
             promocode.MapGet("/get", (int id, Store store) =>

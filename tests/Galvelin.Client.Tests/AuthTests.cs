@@ -32,8 +32,9 @@ public class AuthTests
         await page.Find("form").SubmitAsync();
         page.WaitForAssertion(() => page.Find("select#ClientID"));
         await page.Find("select#ClientID").ChangeAsync("1");
-        page.WaitForAssertion(() => Assert.Equal(new[] { "Juba", "Nimule" }, page.FindAll("select#BranchID option").Select(o => o.TextContent)));
-        await page.Find("select#BranchID").ChangeAsync("2");
+        // No branch is shown until one is picked, and the one picked is posted.
+        page.WaitForAssertion(() => Assert.Equal(new[] { "", "Juba", "Nimule" }, page.FindAll("select#BranchID option").Select(o => o.TextContent)));
+        await page.Find("select#BranchID").ChangeAsync("1");
         await page.Find("form").SubmitAsync();
 
         page.WaitForAssertion(() => Assert.Equal("/home", ctx.LastNavigation()));

@@ -1,5 +1,6 @@
 using Bunit;
 using Bunit.TestDoubles;
+using Galvelin.Client.Pages.Dashboard.Customer;
 using Galvelin.Client.Pages.Web;
 using Galvelin.Client.Shared;
 using Galvelin.CommonModel;
@@ -80,6 +81,36 @@ public class BookingFlowTests
         using var staff = await ctx.Http(ClientContext.Staff, ClientContext.StaffPassword, 1);
         var booking = await staff.GetFromJsonAsync<BookingDetailViewModel>("receptionist/get?id=1");
         Assert.Equal((ClientContext.Customer, "5550100002"), (booking.Details.EmailAddress, booking.Details.Phone));
+    }
+
+    [Fact]
+    public async Task ABookingLeftOnPayAtHotelIsShownAsCash()
+    {
+        using var ctx = new ClientContext();
+        await ctx.Choose(await ctx.AddRoom("Deluxe Double", rooms: 3, price: 120), rooms: 1, nights: 1);
+        await ctx.SignInCustomer();
+
+        var page = ctx.RenderConfirmBooking();
+        page.WaitForAssertion(() => Assert.Equal("true", page.Find("input[name=Payment][checked]").GetAttribute("value")));
+        await page.Set(p => p.Find("input[placeholder='First Name']"), "Amna");
+        await page.Press(p => p.Find("button.btn-proceed-pay"));
+
+        Assert.Equal("booking-summary/1", ctx.LastNavigation());
+        var view = ctx.Render<ViewBooking>(p => p.Add(x => x.Id, 1));
+        view.WaitForAssertion(() => Assert.Equal("Cash", view.Field("Payment Mode").GetAttribute("value")));
+    }
+
+    [Fact]
+    public async Task AnEmptyGuestFormShowsEveryMissingField()
+    {
+        using var ctx = new ClientContext();
+        await ctx.Choose(await ctx.AddRoom("Deluxe Double", rooms: 3, price: 120), rooms: 1, nights: 1);
+
+        var page = ctx.RenderConfirmBooking();
+        page.WaitForAssertion(() => Assert.Contains("Deluxe Double", page.Find(".booked-room-info").TextContent));
+        await page.Press(p => p.Find("button.btn-proceed-pay"));
+
+        Assert.Equal("Please enter guest details </br>Please email address </br>Please contact number </br>", ctx.JSInterop.VerifyInvoke("ErrorMessage").Arguments[0]);
     }
 
     [Fact]

@@ -76,7 +76,7 @@ public class ContentTests
         await ctx.SignInStaff();
 
         var add = ctx.Render<GallerySingle>();
-        add.WaitForAssertion(() => Assert.Equal(new[] { "Rooms", "Restaurant", "Events" }, add.FindAll("select option").Select(o => o.TextContent)));
+        add.WaitForAssertion(() => Assert.Equal(new[] { "", "Rooms", "Restaurant", "Events" }, add.FindAll("select option").Select(o => o.TextContent)));
         await add.Find("input.form-control").ChangeAsync("Terrace dinner");
         await add.Find("select").ChangeAsync("2");
         await add.Find("form").SubmitAsync();

@@ -2,6 +2,7 @@ using Bunit;
 using Galvelin.Client.Pages.Dashboard.Settings;
 using Galvelin.Client.Shared;
 using Galvelin.Shared.Models;
+using Galvelin.Shared.Tables;
 
 namespace Galvelin.Client.Tests;
 
@@ -41,6 +42,21 @@ public class PromocodeTests
 
         await SearchWithCode(ctx, "NILE15");
         Assert.Equal(new object[] { "Please check your promocode", "Promocode Not Valid" }, ctx.JSInterop.VerifyInvoke("ErrorMessage").Arguments);
+    }
+
+    [Fact]
+    public async Task ThePromocodeListFindsACodeByItsText()
+    {
+        using var ctx = new ClientContext();
+        await ctx.SignInStaff();
+        await ctx.Save("promocode", new Promocodes { Promocode = "NILE15", StartDate = DateTime.Today, EndDate = DateTime.Today, MaximumAllowed = 1, DiscountPercentage = 15 });
+        await ctx.Save("promocode", new Promocodes { Promocode = "JUBA10", StartDate = DateTime.Today, EndDate = DateTime.Today, MaximumAllowed = 1, DiscountPercentage = 10 });
+
+        var list = ctx.Render<PromocodeList>();
+        list.WaitForAssertion(() => Assert.Equal(2, list.FindAll("tbody .username").Count));
+        await list.Set(p => p.Find("input[placeholder=Search]"), "juba");
+        await list.Press(p => p.Find("button.search-button-top"));
+        list.WaitForAssertion(() => Assert.Equal(new[] { "JUBA10" }, list.FindAll("tbody .username").Select(n => n.TextContent)));
     }
 
     /// <summary>

@@ -29,7 +29,7 @@ namespace Galvelin.Client.Pages.Web
     [Route("/confirm-booking")]
     public class ConfirmBooking  : ComponentBase
     {
-        BookingPaymentScreenModel BookingDetails = new BookingPaymentScreenModel();
+        BookingPaymentScreenModel BookingDetails = new BookingPaymentScreenModel { Booking = { IsCOD = true } };
 
         PromocodeDiscountModel promotionDetails = new PromocodeDiscountModel();
 
@@ -392,10 +392,10 @@ namespace Galvelin.Client.Pages.Web
                 content.AddAttribute(240, "class", "Pay-radio");
                 content.AddAttribute(241, "type", "radio");
                 content.AddAttribute(242, "name", "Payment");
-                content.AddAttribute(243, "checked");
-                // This radio is bound to Booking.IsCOD and rendered checked. The Pay Now radio
-                // below is plain markup with no binding.
-                content.AddAttribute(244, "value", BindConverter.FormatValue(BookingDetails.Booking.IsCOD, null));
+                content.AddAttribute(243, "checked", BookingDetails.Booking.IsCOD);
+                // Both radios are bound to Booking.IsCOD: each one's value is the IsCOD it stands
+                // for, so the checked one is what is saved. Pay At Hotel is checked at first.
+                content.AddAttribute(244, "value", "true");
                 content.AddAttribute(245, "onchange", EventCallback.Factory.CreateBinder(this, new Action<bool>(value => BookingDetails.Booking.IsCOD = value), BookingDetails.Booking.IsCOD, null));
                 content.SetUpdatesAttributeName("value");
                 content.CloseElement();
@@ -406,7 +406,18 @@ namespace Galvelin.Client.Pages.Web
 
                 Div(content, 249, "card payment-card");
                 Div(content, 251, "card-body");
-                content.AddMarkupContent(253, "<input class=\"Pay-radio\" type=\"radio\" name=\"Payment\" value=\"Paylater\"> ");
+                content.OpenRegion(253);
+                content.OpenElement(0, "input");
+                content.AddAttribute(1, "class", "Pay-radio");
+                content.AddAttribute(2, "type", "radio");
+                content.AddAttribute(3, "name", "Payment");
+                content.AddAttribute(4, "checked", !BookingDetails.Booking.IsCOD);
+                content.AddAttribute(5, "value", "false");
+                content.AddAttribute(6, "onchange", EventCallback.Factory.CreateBinder(this, new Action<bool>(value => BookingDetails.Booking.IsCOD = value), BookingDetails.Booking.IsCOD, null));
+                content.SetUpdatesAttributeName("value");
+                content.CloseElement();
+                content.AddContent(7, " ");
+                content.CloseRegion();
                 content.AddMarkupContent(254, "<span>Pay Now</span> ");
                 content.OpenElement(255, "span");
                 content.AddContent(256, "$");
@@ -605,16 +616,15 @@ namespace Galvelin.Client.Pages.Web
 
             if (!auth.User.Identity.IsAuthenticated)
             {
-                    // Each failing check assigns error rather than appending, so only the last
-                    // failing message is shown.
+                    // Each failing check appends its message, so every failing message is shown.
                     if (string.IsNullOrEmpty(BookingDetails.Email))
                     {
-                        error = "Please email address </br>";
+                        error += "Please email address </br>";
                     }
 
                     if (string.IsNullOrEmpty(BookingDetails.Mobile))
                     {
-                        error = "Please contact number </br>";
+                        error += "Please contact number </br>";
                     }
 
             }

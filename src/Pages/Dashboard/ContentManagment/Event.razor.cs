@@ -52,7 +52,8 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             builder.AddAttribute(1, "Title", (string)Localizer["Events"]);
             builder.AddAttribute(2, "AddPageURL", "event");
             builder.AddAttribute(3, "ShowSearch", true);
-            builder.AddAttribute(4, "ChildContent", (RenderFragment)(content =>
+            builder.AddAttribute(4, "OnSearch", EventCallback.Factory.Create<string>(this, SearchData));
+            builder.AddAttribute(5, "ChildContent", (RenderFragment)(content =>
             {
                 content.OpenComponent<Grid<Event>>(5);
                 content.AddAttribute(6, "Class", "m-0");
@@ -153,6 +154,12 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             // leave that index past the new total.
             if (await RestService.DeleteAsync("event/delete", id, true))
                 await LoadData();
+        }
+
+        private async Task SearchData(string content)
+        {
+            searchModel.SearchString = content;
+            await LoadData();
         }
     }
 }

@@ -50,7 +50,8 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             builder.AddAttribute(1, "Title", (string)Localizer["Facility Masters"]);
             builder.AddAttribute(2, "AddPageURL", "facility-master");
             builder.AddAttribute(3, "ShowSearch", true);
-            builder.AddAttribute(4, "ChildContent", (RenderFragment)(content =>
+            builder.AddAttribute(4, "OnSearch", EventCallback.Factory.Create<string>(this, SearchData));
+            builder.AddAttribute(5, "ChildContent", (RenderFragment)(content =>
             {
                 content.OpenComponent<Grid<FacilityMaster>>(5);
                 content.AddAttribute(6, "Class", "m-0");
@@ -150,6 +151,12 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             // The reload keeps the current page index even when the delete empties that page.
             if (await RestService.DeleteAsync("facility/delete", id, true))
                 await LoadData();
+        }
+
+        private async Task SearchData(string content)
+        {
+            searchModel.SearchString = content;
+            await LoadData();
         }
     }
 }

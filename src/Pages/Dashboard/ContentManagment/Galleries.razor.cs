@@ -71,6 +71,12 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                 await LoadData();
         }
 
+        private async Task SearchData(string content)
+        {
+            searchModel.SearchString = content;
+            await LoadData();
+        }
+
         private List<Gallery> Data;
     }
 }

@@ -42,10 +42,11 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             builder.OpenComponent<Shared.PageLayout>(0);
             builder.AddAttribute(1, "Title", (string)Localizer["News"]);
             builder.AddAttribute(2, "AddPageURL", "news");
-            // ShowSearch is set, but no OnSearch callback is passed, and searchModel.SearchString
-            // is never assigned here.
+            // The search box sends its text to SearchData, which sets searchModel.SearchString and
+            // reloads.
             builder.AddAttribute(3, "ShowSearch", true);
-            builder.AddAttribute(4, "ChildContent", (RenderFragment)(childBuilder =>
+            builder.AddAttribute(4, "OnSearch", EventCallback.Factory.Create<string>(this, SearchData));
+            builder.AddAttribute(5, "ChildContent", (RenderFragment)(childBuilder =>
             {
                 childBuilder.OpenComponent<Grid<Galvelin.Shared.Tables.News>>(5);
                 childBuilder.AddAttribute(6, "Class", "m-0");
@@ -139,6 +140,12 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             {
                 await LoadData();
             }
+        }
+
+        private async Task SearchData(string content)
+        {
+            searchModel.SearchString = content;
+            await LoadData();
         }
     }
 }

@@ -45,7 +45,8 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             // The layout's add button goes to the create form at /offer.
             builder.AddAttribute(2, "AddPageURL", "offer");
             builder.AddAttribute(3, "ShowSearch", true);
-            builder.AddAttribute(4, "ChildContent", (RenderFragment)(layout =>
+            builder.AddAttribute(4, "OnSearch", EventCallback.Factory.Create<string>(this, SearchData));
+            builder.AddAttribute(5, "ChildContent", (RenderFragment)(layout =>
             {
                 layout.OpenComponent<Grid<Offer>>(5);
                 layout.AddAttribute(6, "Class", "m-0");
@@ -144,6 +145,12 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             // left as it was.
             if (result)
                 await LoadData();
+        }
+
+        private async Task SearchData(string content)
+        {
+            searchModel.SearchString = content;
+            await LoadData();
         }
     }
 }

@@ -52,9 +52,10 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             builder.AddAttribute(1, "Title", Localizer["Restaurants"].Value);
             builder.AddAttribute(2, "AddPageURL", "restaurant");
             builder.AddAttribute(3, "ShowSearch", true);
+            builder.AddAttribute(4, "OnSearch", EventCallback.Factory.Create<string>(this, SearchData));
             // Passes the grid and pager as the layout's child content so they render inside its
             // frame.
-            builder.AddAttribute(4, "ChildContent", (RenderFragment)RenderPageContent);
+            builder.AddAttribute(5, "ChildContent", (RenderFragment)RenderPageContent);
             builder.CloseComponent();
         }
 
@@ -160,6 +161,12 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         {
             if (await RestService.DeleteAsync("restaurant/delete", id, true))
                 await LoadData();
+        }
+
+        private async Task SearchData(string content)
+        {
+            searchModel.SearchString = content;
+            await LoadData();
         }
     }
 }

@@ -53,7 +53,8 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             builder.AddAttribute(1, "Title", Localizer["Facility"].Value);
             builder.AddAttribute(2, "AddPageURL", "service");
             builder.AddAttribute(3, "ShowSearch", true);
-            builder.AddAttribute(4, "ChildContent", (RenderFragment)RenderPageContent);
+            builder.AddAttribute(4, "OnSearch", EventCallback.Factory.Create<string>(this, SearchData));
+            builder.AddAttribute(5, "ChildContent", (RenderFragment)RenderPageContent);
             builder.CloseComponent();
         }
 
@@ -159,6 +160,12 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         {
             if (await RestService.DeleteAsync("service/delete", id, true))
                 await LoadData();
+        }
+
+        private async Task SearchData(string content)
+        {
+            searchModel.SearchString = content;
+            await LoadData();
         }
     }
 }

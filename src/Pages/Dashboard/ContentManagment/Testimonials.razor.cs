@@ -51,7 +51,8 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             // opens it in add mode.
             builder.AddAttribute(2, "AddPageURL", "testimonials");
             builder.AddAttribute(3, "ShowSearch", true);
-            builder.AddAttribute(4, "ChildContent", (RenderFragment)(content =>
+            builder.AddAttribute(4, "OnSearch", EventCallback.Factory.Create<string>(this, SearchData));
+            builder.AddAttribute(5, "ChildContent", (RenderFragment)(content =>
             {
                 content.OpenComponent<Grid<Testimonial>>(5);
                 content.AddAttribute(6, "Class", "m-0");
@@ -152,6 +153,12 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             {
                 await LoadData();
             }
+        }
+
+        private async Task SearchData(string content)
+        {
+            searchModel.SearchString = content;
+            await LoadData();
         }
     }
 }

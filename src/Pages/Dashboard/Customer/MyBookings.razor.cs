@@ -55,7 +55,8 @@ namespace Galvelin.Client.Pages.Dashboard.Customer
             builder.AddAttribute(1, "Title", (string)Localizer["My Bookings"]);
             builder.AddAttribute(2, "AddPageURL", "reservation");
             builder.AddAttribute(3, "ShowSearch", true);
-            builder.AddAttribute(4, "ChildContent", (RenderFragment)RenderBookingList);
+            builder.AddAttribute(4, "OnSearch", EventCallback.Factory.Create<string>(this, SearchData));
+            builder.AddAttribute(5, "ChildContent", (RenderFragment)RenderBookingList);
             builder.CloseComponent();
         }
 
@@ -150,6 +151,12 @@ namespace Galvelin.Client.Pages.Dashboard.Customer
         private void OnEdit(int id)
         {
             Nav.NavigateTo("view-booking/" + id);
+        }
+
+        private async Task SearchData(string content)
+        {
+            searchModel.SearchString = content;
+            await LoadData();
         }
     }
 }

@@ -52,7 +52,8 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
             builder.AddAttribute(1, "Title", Localizer["Promocodes"].Value);
             builder.AddAttribute(2, "AddPageURL", "promocode");
             builder.AddAttribute(3, "ShowSearch", true);
-            builder.AddAttribute(4, "ChildContent", (RenderFragment)(content =>
+            builder.AddAttribute(4, "OnSearch", EventCallback.Factory.Create<string>(this, SearchData));
+            builder.AddAttribute(5, "ChildContent", (RenderFragment)(content =>
             {
                 content.OpenComponent<Grid<Promocodes>>(5);
                 content.AddAttribute(6, "Class", "m-0");
@@ -161,5 +162,10 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
             }
         }
 
+        private async Task SearchData(string content)
+        {
+            searchModel.SearchString = content;
+            await LoadData();
+        }
     }
 }
