@@ -84,20 +84,28 @@ public class BookingFlowTests
     }
 
     [Fact]
-    public async Task ABookingLeftOnPayAtHotelIsShownAsCash()
+    public async Task ThePaymentChosenIsWhatTheBookingShows()
     {
         using var ctx = new ClientContext();
-        await ctx.Choose(await ctx.AddRoom("Deluxe Double", rooms: 3, price: 120), rooms: 1, nights: 1);
+        var priceId = await ctx.AddRoom("Deluxe Double", rooms: 3, price: 120);
         await ctx.SignInCustomer();
 
-        var page = ctx.RenderConfirmBooking();
-        page.WaitForAssertion(() => Assert.Equal("true", page.Find("input[name=Payment][checked]").GetAttribute("value")));
-        await page.Set(p => p.Find("input[placeholder='First Name']"), "Amna");
-        await page.Press(p => p.Find("button.btn-proceed-pay"));
+        // Pay At Hotel is checked at first and left so; then Pay Now is chosen.
+        foreach (var (payNow, id, mode) in new[] { (false, 1, "Cash"), (true, 2, "Online") })
+        {
+            await ctx.Choose(priceId, rooms: 1, nights: 1);
+            var page = ctx.RenderConfirmBooking();
+            page.WaitForAssertion(() => page.Find("input[placeholder='First Name']"));
+            Assert.Equal("true", page.Find("input[name=Payment][checked]").GetAttribute("value"));
+            if (payNow)
+                await page.Set(p => p.Find("input[name=Payment][value=false]"), "false");
+            await page.Set(p => p.Find("input[placeholder='First Name']"), "Amna");
+            await page.Press(p => p.Find("button.btn-proceed-pay"));
 
-        Assert.Equal("booking-summary/1", ctx.LastNavigation());
-        var view = ctx.Render<ViewBooking>(p => p.Add(x => x.Id, 1));
-        view.WaitForAssertion(() => Assert.Equal("Cash", view.Field("Payment Mode").GetAttribute("value")));
+            Assert.Equal($"booking-summary/{id}", ctx.LastNavigation());
+            var view = ctx.Render<ViewBooking>(p => p.Add(x => x.Id, id));
+            view.WaitForAssertion(() => Assert.Equal(mode, view.Field("Payment Mode").GetAttribute("value")));
+        }
     }
 
     [Fact]

@@ -393,11 +393,10 @@ namespace Galvelin.Client.Pages.Web
                 content.AddAttribute(241, "type", "radio");
                 content.AddAttribute(242, "name", "Payment");
                 content.AddAttribute(243, "checked", BookingDetails.Booking.IsCOD);
-                // Both radios are bound to Booking.IsCOD: each one's value is the IsCOD it stands
-                // for, so the checked one is what is saved. Pay At Hotel is checked at first.
+                // Each radio is checked while Booking.IsCOD is what it stands for and sets it when
+                // chosen, so the checked one is what is saved. Pay At Hotel is checked at first.
                 content.AddAttribute(244, "value", "true");
-                content.AddAttribute(245, "onchange", EventCallback.Factory.CreateBinder(this, new Action<bool>(value => BookingDetails.Booking.IsCOD = value), BookingDetails.Booking.IsCOD, null));
-                content.SetUpdatesAttributeName("value");
+                content.AddAttribute(245, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, () => BookingDetails.Booking.IsCOD = true));
                 content.CloseElement();
                 content.AddContent(246, " ");
                 content.AddMarkupContent(247, "<span>Pay At Hotel</span>");
@@ -413,8 +412,7 @@ namespace Galvelin.Client.Pages.Web
                 content.AddAttribute(3, "name", "Payment");
                 content.AddAttribute(4, "checked", !BookingDetails.Booking.IsCOD);
                 content.AddAttribute(5, "value", "false");
-                content.AddAttribute(6, "onchange", EventCallback.Factory.CreateBinder(this, new Action<bool>(value => BookingDetails.Booking.IsCOD = value), BookingDetails.Booking.IsCOD, null));
-                content.SetUpdatesAttributeName("value");
+                content.AddAttribute(6, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, () => BookingDetails.Booking.IsCOD = false));
                 content.CloseElement();
                 content.AddContent(7, " ");
                 content.CloseRegion();
