@@ -16,6 +16,14 @@ namespace Galvelin.Api
             Results.Json(Ok(title, message), statusCode: status);
 
         /// <summary>
+        /// The rows whose text contains the request's SearchString, ignoring case; all of them
+        /// when there is none.
+        /// </summary>
+        public static IEnumerable<T> Search<T>(IEnumerable<T> rows, PagedListPostModel request, Func<T, string> text) =>
+            string.IsNullOrEmpty(request.SearchString) ? rows
+                : rows.Where(r => (text(r) ?? "").Contains(request.SearchString, StringComparison.OrdinalIgnoreCase));
+
+        /// <summary>
         /// Pages counted from 1; an index before the first page answers the first, one past the
         /// end answers the last.
         /// </summary>

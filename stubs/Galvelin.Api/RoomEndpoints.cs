@@ -14,11 +14,7 @@ namespace Galvelin.Api
             room.MapPost("/get-all", (PagedListPostModel request, Store store) =>
             {
                 lock (store)
-                {
-                    var rows = store.Rooms.Where(r => string.IsNullOrEmpty(request.SearchString)
-                        || (r.RoomName ?? "").Contains(request.SearchString, StringComparison.OrdinalIgnoreCase));
-                    return Reply.Page(rows, request);
-                }
+                    return Reply.Page(Reply.Search(store.Rooms, request, r => r.RoomName), request);
             });
 
             room.MapGet("/get", (int id, HttpRequest request, Store store) =>
@@ -117,8 +113,7 @@ namespace Galvelin.Api
             promocode.MapPost("/get-all", (PagedListPostModel request, Store store) =>
             {
                 lock (store)
-                    return Reply.Page(store.Promocodes.Where(p => string.IsNullOrEmpty(request.SearchString)
-                        || (p.Promocode ?? "").Contains(request.SearchString, StringComparison.OrdinalIgnoreCase)), request);
+                    return Reply.Page(Reply.Search(store.Promocodes, request, p => p.Promocode), request);
             });
 
             promocode.MapGet("/get", (int id, Store store) =>
