@@ -4,6 +4,7 @@ using Galvelin.Client.Pages.Dashboard.ContentManagment;
 using Galvelin.Component.Services;
 using Galvelin.Shared.Models;
 using Galvelin.Shared.Tables;
+using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.DependencyInjection;
@@ -50,7 +51,7 @@ public class ContentTests
     }
 
     [Fact]
-    public async Task DeletingTheLastPageShowsThePageBefore()
+    public async Task ASearchStartsAtTheFirstPageAndDeletingTheLastPageShowsThePageBefore()
     {
         using var ctx = new ClientContext();
         await ctx.SignInStaff();
@@ -62,11 +63,36 @@ public class ContentTests
         Assert.Equal(new[] { "1", "2" }, list.FindAll("button.page-link").Select(b => b.TextContent));
         await list.FindAll("button.page-link")[1].ClickAsync();
         list.WaitForAssertion(() => Assert.Equal(new[] { "Hall 11" }, Names(list)));
+        await list.Find("input[placeholder=Search]").ChangeAsync("hall");
+        await list.Find("button.search-button-top").ClickAsync();
+        list.WaitForAssertion(() => Assert.Equal("Hall 1", Names(list).First()));
 
+        await list.FindAll("button.page-link")[1].ClickAsync();
+        list.WaitForAssertion(() => Assert.Equal(new[] { "Hall 11" }, Names(list)));
         await list.Find("button[title=Delete]").ClickAsync();
 
         list.WaitForAssertion(() => Assert.Equal(10, Names(list).Length));
         Assert.Empty(list.FindAll("button.page-link"));
+    }
+
+    [Fact]
+    public void PagesWhoseDataCannotBeFetchedStillShow()
+    {
+        // Signed out, every fetch is refused and the REST service answers null.
+        using var ctx = new ClientContext();
+        void Loaded<T>(IRenderedComponent<T> page) where T : IComponent => page.WaitForAssertion(() => Assert.True(page.RenderCount > 1));
+
+        Loaded(ctx.Render<Events>());
+        Loaded(ctx.Render<FacilityMasters>());
+        Loaded(ctx.Render<Pages.Dashboard.ContentManagment.News>());
+        Loaded(ctx.Render<Offers>());
+        Loaded(ctx.Render<Restaurants>());
+        Loaded(ctx.Render<Galleries>());
+        Loaded(ctx.Render<Services>());
+        Loaded(ctx.Render<EventSingle>(p => p.Add(x => x.Id, 1)));
+        Loaded(ctx.Render<HallSingle>(p => p.Add(x => x.Id, 1)));
+
+        Assert.Equal(7, ctx.JSInterop.Invocations["ErrorMessage"].Count);
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using AngleSharp.Dom;
 using Bunit;
 using Galvelin.Client.Pages.Dashboard.Settings;
+using Galvelin.Shared.Models;
 using Galvelin.Shared.Tables;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
@@ -49,6 +50,24 @@ public class RoomTests
             r.QuerySelectorAll("select")[1].GetAttribute("value"),
             r.QuerySelector("input[type=checkbox]").HasAttribute("checked")));
         Assert.Equal(new[] { ("1", "120", "1", false), ("3", "165", "2", true) }, prices);
+    }
+
+    [Fact]
+    public async Task ASearchFromALaterPageShowsTheFirstPageOfMatches()
+    {
+        using var ctx = new ClientContext();
+        await ctx.SignInStaff();
+        for (var i = 1; i <= 11; i++)
+            await ctx.Save("room", new RoomModel { Room = new Room { RoomName = $"Suite {i}", Availability = 1, BedTypeID = 1, Adults = 2 } });
+
+        var list = ctx.Render<Rooms>();
+        list.WaitForAssertion(() => Assert.Equal(2, list.FindAll("button.page-link").Count));
+        await list.Press(p => p.FindAll("button.page-link")[1]);
+        list.WaitForAssertion(() => Assert.Equal("Suite 11", list.Find("tbody .username").TextContent));
+        await list.Set(p => p.Find("input[placeholder=Search]"), "suite");
+        await list.Press(p => p.Find("button.search-button-top"));
+
+        list.WaitForAssertion(() => Assert.Equal("Suite 1", list.Find("tbody .username").TextContent));
     }
 
     private static async Task AddPrice(IRenderedComponent<RoomSingle> page, string meal, string price, string tax, bool incTax)

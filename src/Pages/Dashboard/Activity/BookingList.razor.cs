@@ -238,7 +238,7 @@ namespace Galvelin.Client.Pages.Dashboard.Activity
         protected async Task LoadData()
         {
             ViewModel = await RestService.PostAsync<PagedList<BookingListViewModel>, BookingListPostModel>
-                 ("receptionist/get-booking-list", SearchModel, true);
+                 ("receptionist/get-booking-list", SearchModel, true) ?? ViewModel;
             // Data is read from the fresh response, while the pager reads PageSize, PageIndex and
             // TotalPages from ViewModel.
             Data = ViewModel.Data;
@@ -255,6 +255,7 @@ namespace Galvelin.Client.Pages.Dashboard.Activity
             // The search text stays on SearchModel, so later date filtering and paging keep it
             // applied.
             SearchModel.SearchString = content;
+            SearchModel.PageIndex = 1;
 
             await LoadData();
         }

@@ -345,7 +345,7 @@ namespace Galvelin.Client.Pages.Dashboard.Activity
 			// With Id 0, nothing is fetched and the empty model created at construction stays in
 			// place. The page also renders once with that empty model while the request is
 			// pending.
-			if (Id != 0) Model = await RestService.GetAsync<BookingDetailViewModel>("receptionist/get", $"id={Id}", false);
+			if (Id != 0) Model = await RestService.GetAsync<BookingDetailViewModel>("receptionist/get", $"id={Id}", false) ?? Model;
 		}
 
 
@@ -356,7 +356,7 @@ namespace Galvelin.Client.Pages.Dashboard.Activity
 			// false, the page is left unchanged.
 			if (await RestService.DeleteAsync("receptionist/cancel-single", id, true))
 			{
-				Model = await RestService.GetAsync<BookingDetailViewModel>("receptionist/get", $"id={Id}", false);
+				Model = await RestService.GetAsync<BookingDetailViewModel>("receptionist/get", $"id={Id}", false) ?? Model;
 			}
 		}
 

@@ -245,7 +245,7 @@ namespace Galvelin.Client.Pages.Dashboard.Activity
         protected async Task LoadData()
         {
             ViewModel = await RestService.PostAsync<PagedList<BookingListViewModel>, BookingListPostModel>
-                (@"receptionist/get-cancelled-booking-list", SearchModel);
+                (@"receptionist/get-cancelled-booking-list", SearchModel) ?? ViewModel;
 
             Data = ViewModel.Data;
         }
@@ -257,11 +257,12 @@ namespace Galvelin.Client.Pages.Dashboard.Activity
         }
 
         /// <summary>
-        /// Filters and the current page index are kept, so a new search can land on a later page.
+        /// Filters are kept, and a new search starts again from the first page.
         /// </summary>
         private async Task SearchData(string content)
         {
             SearchModel.SearchString = content;
+            SearchModel.PageIndex = 1;
             await LoadData();
         }
     }

@@ -166,7 +166,7 @@ namespace Galvelin.Client.Pages.Dashboard.Activity
         protected async Task LoadData()
         {
             // The whole response replaces ViewModel, so the pager and the rows stay matched.
-            ViewModel = await RestService.PostAsync<PagedList<ContactUs>, PagedListPostModel>("contact-us/get-all", searchModel);
+            ViewModel = await RestService.PostAsync<PagedList<ContactUs>, PagedListPostModel>("contact-us/get-all", searchModel) ?? ViewModel;
             Data = ViewModel.Data;
         }
 

@@ -136,7 +136,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         /// </summary>
         protected async Task LoadData()
         {
-            ViewModel = await RestService.PostAsync<PagedList<Event>, PagedListPostModel>("event/get-all", searchModel, true);
+            ViewModel = await RestService.PostAsync<PagedList<Event>, PagedListPostModel>("event/get-all", searchModel, true) ?? ViewModel;
             Data = ViewModel.Data;
         }
         //Row Edit click event
@@ -159,6 +159,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         private async Task SearchData(string content)
         {
             searchModel.SearchString = content;
+            searchModel.PageIndex = 1;
             await LoadData();
         }
     }

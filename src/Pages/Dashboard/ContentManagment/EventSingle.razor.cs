@@ -162,7 +162,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             // A new event skips the fetch and keeps the empty Model created at construction.
             if (Id != 0)
             {
-                Model = await RestService.GetAsync<Event>("event/get", "id=" + Id);
+                Model = await RestService.GetAsync<Event>("event/get", "id=" + Id) ?? Model;
             }
         }
 

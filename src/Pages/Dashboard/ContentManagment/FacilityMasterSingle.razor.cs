@@ -50,7 +50,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         {
             // Skipping the fetch for id zero keeps the blank model for the create route.
             if (Id != 0)
-                Model = await RestService.GetAsync<FacilityMaster>("facility/get", $"id={Id}", false);
+                Model = await RestService.GetAsync<FacilityMaster>("facility/get", $"id={Id}", false) ?? Model;
         }
 
         private async Task SaveAsync()

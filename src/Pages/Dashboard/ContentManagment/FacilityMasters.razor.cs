@@ -134,7 +134,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         /// </summary>
         protected async Task LoadData()
         {
-            ViewModel = await RestService.PostAsync<PagedList<FacilityMaster>, PagedListSearchPostModel>("facility/get-all", searchModel, true);
+            ViewModel = await RestService.PostAsync<PagedList<FacilityMaster>, PagedListSearchPostModel>("facility/get-all", searchModel, true) ?? ViewModel;
             Data = ViewModel.Data;
         }
         //Row Edit click event
@@ -156,6 +156,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         private async Task SearchData(string content)
         {
             searchModel.SearchString = content;
+            searchModel.PageIndex = 1;
             await LoadData();
         }
     }

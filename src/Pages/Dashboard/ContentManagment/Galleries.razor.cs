@@ -52,7 +52,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         {
             // The whole paged result is kept because the pagination link reads its size, index and
             // total pages.
-            ViewModel = await RestService.PostAsync<PagedList<Gallery>, PagedListSearchPostModel>("gallery/get-all", searchModel, true);
+            ViewModel = await RestService.PostAsync<PagedList<Gallery>, PagedListSearchPostModel>("gallery/get-all", searchModel, true) ?? ViewModel;
             Data = ViewModel.Data;
         }
 
@@ -74,6 +74,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         private async Task SearchData(string content)
         {
             searchModel.SearchString = content;
+            searchModel.PageIndex = 1;
             await LoadData();
         }
 

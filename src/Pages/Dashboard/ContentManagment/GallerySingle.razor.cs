@@ -49,7 +49,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         protected override async Task OnInitializedAsync()
         {
             if (Id != 0)
-                Model = await RestService.GetAsync<Gallery>("gallery/get", $"id={Id}", false);
+                Model = await RestService.GetAsync<Gallery>("gallery/get", $"id={Id}", false) ?? Model;
 
             Categories = await RestService.GetAsync<List<CommonModel.IdnValuePair>>("gallery/get-gallery-categories", "", false);
         }

@@ -126,8 +126,8 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             // 0 is the create case, since the id-less route leaves Id at its default.
             if (Id != 0)
             {
-                // The form binds to whatever this returns; it is not checked for null here.
-                Model = await RestService.GetAsync<Hall>("hall/get", $"id={Id}", false);
+                // The form binds to what this returns; a failed fetch (null) keeps the blank model.
+                Model = await RestService.GetAsync<Hall>("hall/get", $"id={Id}", false) ?? Model;
             }
         }
         /// <summary>

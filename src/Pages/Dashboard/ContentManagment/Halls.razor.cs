@@ -133,7 +133,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         /// </summary>
         protected async Task LoadData()
         {
-            ViewModel = await RestService.PostAsync<PagedList<Galvelin.Shared.Tables.Hall>, PagedListPostModel>("hall/get-all", searchModel, true);
+            ViewModel = await RestService.PostAsync<PagedList<Galvelin.Shared.Tables.Hall>, PagedListPostModel>("hall/get-all", searchModel, true) ?? ViewModel;
             // Data is null until this first completes, so the grid receives null on the first
             // render.
             Data = ViewModel.Data;
@@ -158,6 +158,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         private async Task SearchData(string content)
         {
             searchModel.SearchString = content;
+            searchModel.PageIndex = 1;
             await LoadData();
         }
 

@@ -123,7 +123,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         /// </summary>
         protected async Task LoadData()
         {
-            ViewModel = await RestService.PostAsync<PagedList<Galvelin.Shared.Tables.News>, PagedListPostModel>("news/get-all", searchModel, true);
+            ViewModel = await RestService.PostAsync<PagedList<Galvelin.Shared.Tables.News>, PagedListPostModel>("news/get-all", searchModel, true) ?? ViewModel;
             // Null until the first load completes, so the grid receives null on the first render.
             Data = ViewModel.Data;
         }
@@ -145,6 +145,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         private async Task SearchData(string content)
         {
             searchModel.SearchString = content;
+            searchModel.PageIndex = 1;
             await LoadData();
         }
     }

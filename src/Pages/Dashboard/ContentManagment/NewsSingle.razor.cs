@@ -171,7 +171,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             {
                 // Replacing Model swaps the object the EditForm binds to, so the form rebuilds its
                 // edit context around the loaded item.
-                Model = await RestService.GetAsync<Galvelin.Shared.Tables.News>("news/get", "id=" + Id, false);
+                Model = await RestService.GetAsync<Galvelin.Shared.Tables.News>("news/get", "id=" + Id, false) ?? Model;
             }
         }
         /// <summary>

@@ -134,7 +134,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             {
                 // Assigning a new Model gives the EditForm a new object, so it rebuilds its edit
                 // context around the loaded offer.
-                Model = await RestService.GetAsync<Offer>("offer/get", "id=" + Id, false);
+                Model = await RestService.GetAsync<Offer>("offer/get", "id=" + Id, false) ?? Model;
             }
         }
         /// <summary>

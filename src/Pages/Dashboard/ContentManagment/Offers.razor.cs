@@ -128,7 +128,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         {
             // The whole search model is posted, so the current page index and any search terms
             // travel with each reload.
-            ViewModel = await RestService.PostAsync<PagedList<Offer>, PagedListSearchPostModel>("offer/get-all", searchModel, true);
+            ViewModel = await RestService.PostAsync<PagedList<Offer>, PagedListSearchPostModel>("offer/get-all", searchModel, true) ?? ViewModel;
             Data = ViewModel.Data;
         }
         private void OnEdit(int id)
@@ -150,6 +150,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         private async Task SearchData(string content)
         {
             searchModel.SearchString = content;
+            searchModel.PageIndex = 1;
             await LoadData();
         }
     }

@@ -150,7 +150,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             // An Id of 0 means the bare add route was used, so nothing is fetched and the blank
             // model is kept.
             if (Id != 0)
-                Model = await RestService.GetAsync<Restaurant>("restaurant/get", $"id={Id}");
+                Model = await RestService.GetAsync<Restaurant>("restaurant/get", $"id={Id}") ?? Model;
         }
         /// <summary>
         /// Runs only after the form passes validation.

@@ -146,7 +146,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         /// </summary>
         protected async Task LoadData()
         {
-            ViewModel = await RestService.PostAsync<PagedList<Restaurant>, PagedListSearchPostModel>("restaurant/get-all", searchModel, true);
+            ViewModel = await RestService.PostAsync<PagedList<Restaurant>, PagedListSearchPostModel>("restaurant/get-all", searchModel, true) ?? ViewModel;
             Data = ViewModel.Data;
         }
         private void OnEdit(int id)
@@ -166,6 +166,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         private async Task SearchData(string content)
         {
             searchModel.SearchString = content;
+            searchModel.PageIndex = 1;
             await LoadData();
         }
     }

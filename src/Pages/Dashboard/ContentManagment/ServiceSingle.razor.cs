@@ -126,7 +126,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             {
                 // The form is built around the old Model instance until this returns, and
                 // rendering again picks up the loaded values.
-                Model = await RestService.GetAsync<Service>("service/get", $"id={Id}");
+                Model = await RestService.GetAsync<Service>("service/get", $"id={Id}") ?? Model;
             }
 
         }

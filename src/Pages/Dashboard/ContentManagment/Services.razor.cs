@@ -145,7 +145,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         /// </summary>
         protected async Task LoadData()
         {
-            ViewModel = await RestService.PostAsync<PagedList<Service>, PagedListSearchPostModel>("service/get-all", searchModel, true);
+            ViewModel = await RestService.PostAsync<PagedList<Service>, PagedListSearchPostModel>("service/get-all", searchModel, true) ?? ViewModel;
             Data = ViewModel.Data;
         }
         private void OnEdit(int id)
@@ -165,6 +165,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         private async Task SearchData(string content)
         {
             searchModel.SearchString = content;
+            searchModel.PageIndex = 1;
             await LoadData();
         }
     }

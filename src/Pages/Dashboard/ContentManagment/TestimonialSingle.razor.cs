@@ -130,7 +130,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             // MediaID.
             if (Id != 0)
             {
-                Model = await RestService.GetAsync<Testimonial>("testimonial/get", $"id={Id}");
+                Model = await RestService.GetAsync<Testimonial>("testimonial/get", $"id={Id}") ?? Model;
             }
 
         }

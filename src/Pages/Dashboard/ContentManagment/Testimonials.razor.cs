@@ -132,9 +132,9 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
 
         protected async Task LoadData()
         {
-            // Replaces both ViewModel and Data together; if the service returns null, the next
-            // line throws.
-            ViewModel = await RestService.PostAsync<PagedList<Testimonial>, PagedListPostModel>("testimonial/get-all", searchModel);
+            // Replaces both ViewModel and Data together; a failed request (null) keeps the rows
+            // shown.
+            ViewModel = await RestService.PostAsync<PagedList<Testimonial>, PagedListPostModel>("testimonial/get-all", searchModel) ?? ViewModel;
             Data = ViewModel.Data;
         }
 
@@ -158,6 +158,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         private async Task SearchData(string content)
         {
             searchModel.SearchString = content;
+            searchModel.PageIndex = 1;
             await LoadData();
         }
     }

@@ -142,9 +142,8 @@ namespace Galvelin.Client.Pages.Dashboard.Customer
 
         protected async Task LoadData()
         {
-            // If the call returns null, the next line throws, so an empty page depends on the
-            // server sending an empty list rather than nothing.
-            ViewModel = await RestService.PostAsync<PagedList<MyBooking>, PagedListPostModel>("customer/get-all-bookings", searchModel, true);
+            // A failed call returns null, which keeps the bookings already shown.
+            ViewModel = await RestService.PostAsync<PagedList<MyBooking>, PagedListPostModel>("customer/get-all-bookings", searchModel, true) ?? ViewModel;
             Data = ViewModel.Data;
         }
 
@@ -156,6 +155,7 @@ namespace Galvelin.Client.Pages.Dashboard.Customer
         private async Task SearchData(string content)
         {
             searchModel.SearchString = content;
+            searchModel.PageIndex = 1;
             await LoadData();
         }
     }

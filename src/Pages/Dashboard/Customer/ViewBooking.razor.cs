@@ -259,7 +259,7 @@ namespace Galvelin.Client.Pages.Dashboard.Customer
         {
             // With an id of 0 no request is made, and the empty default model is shown instead.
             if (Id != 0)
-                Model = await RestService.GetAsync<BookingDetailViewModel>("customer/get-booking-details", $"id={ Id}", false);
+                Model = await RestService.GetAsync<BookingDetailViewModel>("customer/get-booking-details", $"id={ Id}", false) ?? Model;
         }
 
         private void OK()

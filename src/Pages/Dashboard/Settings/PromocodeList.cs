@@ -141,7 +141,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
         /// </summary>
         protected async Task LoadData()
         {
-            ViewModel = await RestService.PostAsync<PagedList<Promocodes>, PagedListPostModel>("promocode/get-all", searchModel, true);
+            ViewModel = await RestService.PostAsync<PagedList<Promocodes>, PagedListPostModel>("promocode/get-all", searchModel, true) ?? ViewModel;
             Data = ViewModel.Data;
         }
 
@@ -165,6 +165,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
         private async Task SearchData(string content)
         {
             searchModel.SearchString = content;
+            searchModel.PageIndex = 1;
             await LoadData();
         }
     }

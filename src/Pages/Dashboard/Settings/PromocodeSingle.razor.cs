@@ -189,7 +189,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
         {            
             if (Id != 0)
             {
-                Model = await RestService.GetAsync<Promocodes>("promocode/get", "id=" + Id, false);
+                Model = await RestService.GetAsync<Promocodes>("promocode/get", "id=" + Id, false) ?? Model;
             }            
         }
 

@@ -349,7 +349,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
             if (Id != 0)
             {
                 // The query string is built from the int route value, so it contains digits only.
-                Model = await RestService.GetAsync<RoomModel>("room/get", $"id={Id}");
+                Model = await RestService.GetAsync<RoomModel>("room/get", $"id={Id}") ?? Model;
             }
             // The lookup lists start empty, so the selects render without options until these
             // calls finish.

@@ -134,7 +134,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
         /// </summary>
         protected async Task LoadData()
         {
-            ViewModel = await RestService.PostAsync<PagedList<Room>, PagedListPostModel>("room/get-all", searchModel, true);
+            ViewModel = await RestService.PostAsync<PagedList<Room>, PagedListPostModel>("room/get-all", searchModel, true) ?? ViewModel;
             Data = ViewModel.Data;
         }
 
@@ -156,12 +156,12 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
 
         /// <summary>
         /// The search text is kept in searchModel, so paging and deletes after a search stay
-        /// filtered. PageIndex is left unchanged, so a new search is sent with the previous page
-        /// index.
+        /// filtered. A new search starts again from the first page.
         /// </summary>
         private async Task SearchData(string content)
         {
             searchModel.SearchString = content;
+            searchModel.PageIndex = 1;
             await LoadData();
         }
     }
