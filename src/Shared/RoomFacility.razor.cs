@@ -98,9 +98,9 @@ namespace Galvelin.Client.Shared
                     builder.AddAttribute(29, "class");
                     builder.OpenElement(30, "div");
                     builder.AddAttribute(31, "class", "border rounded");
-                    // FileName goes straight into a CSS url() with no quotes, so a name with
-                    // spaces or parentheses breaks the background style.
-                    builder.AddAttribute(32, "style", "background:url(" + facility.FileName + ");height: 100px;width: 100%;background-position: center top !important;background-repeat: no-repeat !important;background-size: cover !important;");
+                    // FileName is quoted inside the CSS url(), so spaces or parentheses in it
+                    // keep the background style whole.
+                    builder.AddAttribute(32, "style", "background:url('" + facility.FileName + "');height: 100px;width: 100%;background-position: center top !important;background-repeat: no-repeat !important;background-size: cover !important;");
                     builder.CloseElement();
                     builder.AddMarkupContent(33, "\r\n\t\t\t\t\t\t\t");
                     builder.OpenElement(34, "h5");

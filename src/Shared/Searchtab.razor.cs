@@ -241,8 +241,8 @@ namespace Galvelin.Client.Shared
 		}
 
 		/// <summary>
-		/// Called back from script with the picked dates as text. Parse failures are swallowed,
-		/// leaving the previous dates in Model, so validation later judges stale or empty values.
+		/// Called back from script with the picked dates as text. A date that cannot be read
+		/// clears both, so validation refuses the search rather than sending earlier dates.
 		/// </summary>
 		[JSInvokable("GetBookingDate")]
 		public void GetBookingDate(string checkin, string checkout)
@@ -253,7 +253,11 @@ namespace Galvelin.Client.Shared
 				Model.CheckoutDate = Convert.ToDateTime(checkout);
 				this.StateHasChanged();
 			}
-			catch { }
+			catch
+			{
+				Model.CheckinDate = null;
+				Model.CheckoutDate = null;
+			}
 
 		}
 		/// <summary>
@@ -279,18 +283,21 @@ namespace Galvelin.Client.Shared
 		/// </summary>
 		private async Task Submit(int type)
 		{
+			// The script calls back through this reference before each call returns, so it is
+			// released when the submit ends.
+			using var self = DotNetObjectReference.Create(this);
 			if (type == 1)
 			{
-				await JS.InvokeVoidAsync("GetBookingDateFromTab", DotNetObjectReference.Create(this));
+				await JS.InvokeVoidAsync("GetBookingDateFromTab", self);
 			}
 			else
 			{
-				await JS.InvokeVoidAsync("GetBookingDateFromStripe", DotNetObjectReference.Create(this));
+				await JS.InvokeVoidAsync("GetBookingDateFromStripe", self);
 			}
 
 			// Member counts are always read through the header panel's function, whichever panel
 			// submitted.
-			await JS.InvokeVoidAsync("GetMemberCountFromTab", DotNetObjectReference.Create(this));
+			await JS.InvokeVoidAsync("GetMemberCountFromTab", self);
 
 			var checkValidity = await CheckinValidityCheck();
 			if (!checkValidity) return;
@@ -331,7 +338,7 @@ namespace Galvelin.Client.Shared
 			{
 				// The code is placed in the query string unescaped, so characters such as "&" or
 				// "=" in it change the query sent.
-				var getDiscount = (await RestService.GetAsync<PromocodeDiscountModel>("booking/get-promocode-id", $"promocode={promocode}", false)).PromocodeID;
+				var getDiscount = (await RestService.GetAsync<PromocodeDiscountModel>("booking/get-promocode-id", $"promocode={promocode}", false))?.PromocodeID;
 				if (getDiscount is not null && getDiscount > 0)
 					return true;
 

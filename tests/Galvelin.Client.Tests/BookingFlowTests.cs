@@ -32,6 +32,7 @@ public class BookingFlowTests
 
         var page = ctx.Render<ReservationWeb>();
         page.WaitForAssertion(() => Assert.Equal("Deluxe Double with Breakfast", page.Find(".room-options h3").TextContent));
+        Assert.Equal("Deluxe Double With Breakfast", page.Find(".Available-room-body-left h4").TextContent);
         Assert.Equal("120", page.Find(".room-price .new-price").TextContent);
         Assert.Equal(new[] { "1 room /2 night", "2 adults and 1 childs" }, page.FindAll(".room-price p.room-price-text").Skip(1).Select(p => p.TextContent.Trim()));
         Assert.Equal("Only 3 rooms left on our site", page.Find(".room-price .rooms-left").TextContent.Trim());
@@ -119,6 +120,18 @@ public class BookingFlowTests
         await page.Press(p => p.Find("button.btn-proceed-pay"));
 
         Assert.Equal("Please enter guest details </br>Please email address </br>Please contact number </br>", ctx.JSInterop.VerifyInvoke("ErrorMessage").Arguments[0]);
+    }
+
+    [Fact]
+    public async Task TheConfirmationPageOpensWithoutASavedSearch()
+    {
+        using var ctx = new ClientContext();
+        await ctx.Choose(await ctx.AddRoom("Deluxe Double", rooms: 3, price: 120), rooms: 1, nights: 1);
+        await ctx.Storage.RemoveItemAsync("SearchData");
+
+        var page = ctx.RenderConfirmBooking();
+
+        page.WaitForAssertion(() => Assert.Contains("Deluxe Double", page.Find(".booked-room-info").TextContent));
     }
 
     [Fact]

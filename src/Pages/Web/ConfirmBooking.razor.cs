@@ -94,7 +94,7 @@ namespace Galvelin.Client.Pages.Web
                 content.OpenElement(22, "li");
                 content.AddMarkupContent(23, "<p> Check-In </p>");
                 // A date that is not set leaves its line blank and does not throw. The night count
-                // computed at startup still requires both dates.
+                // computed at startup is 0 without both dates.
                 if (BookingDetails.Booking.CheckIn.HasValue)
                 {
                     content.OpenElement(24, "p");
@@ -541,14 +541,13 @@ namespace Galvelin.Client.Pages.Web
 
             await GetPromotionDetails();
          
-            // Starts the form with one empty guest row. SaveAsync drops a trailing row left
-            // without a first name.
+            // Starts the form with one empty guest row. SaveAsync drops the rows left without
+            // a first name.
             BookingDetails.Guests.Add(new BookingGuest());
 
-            // Requires both dates. Nullable .Value throws InvalidOperationException when either is
-            // missing. Days counts whole days only, so check-in on a Monday and check-out on
-            // Thursday gives 3 nights.
-            TotalDays = BookingDetails.Booking.CheckOut.Value.Subtract(BookingDetails.Booking.CheckIn.Value).Days;
+            // A missing date gives 0 nights. Days counts whole days only, so check-in on a Monday
+            // and check-out on Thursday gives 3 nights.
+            TotalDays = (BookingDetails.Booking.CheckOut - BookingDetails.Booking.CheckIn)?.Days ?? 0;
 
 
         }
@@ -602,9 +601,8 @@ namespace Galvelin.Client.Pages.Web
 
             string error = "";
 
-            // Passes when at least one guest exists and the only guest is not missing a first
-            // name. With two or more guests, blank rows do not fail this check.
-            if (BookingDetails.Guests.Count == 0 ||( BookingDetails.Guests.Count == 1 && string.IsNullOrEmpty(BookingDetails.Guests[0].FirstName)))
+            // Passes when at least one guest has a first name.
+            if (BookingDetails.Guests.All(g => string.IsNullOrEmpty(g.FirstName)))
             {
                 error = "Please enter guest details </br>";
             }
@@ -634,15 +632,8 @@ namespace Galvelin.Client.Pages.Web
             }
 
 
-            // Only the last guest is checked and at most one row is removed. An empty row left in
-            // the middle is posted as is.
-            var emptyGuest = BookingDetails.Guests.LastOrDefault();
-
-            if (emptyGuest !=null && string.IsNullOrEmpty(emptyGuest.FirstName))
-            {
-                BookingDetails.Guests.Remove(emptyGuest);
-
-            }
+            // Every row left without a first name is removed before the post.
+            BookingDetails.Guests.RemoveAll(g => string.IsNullOrEmpty(g.FirstName));
 
 
 
@@ -688,11 +679,11 @@ namespace Galvelin.Client.Pages.Web
         /// </summary>
         async Task GetPromotionDetails()
         {
-            // An empty code skips the lookup, so whatever promotionDetails already holds is
-            // applied again below.
+            // An empty code skips the lookup and clears any promotion applied before. A failed
+            // lookup counts as an unknown code.
             if (!string.IsNullOrEmpty(BookingDetails.Promocode))
             {
-                promotionDetails = await RestService.GetAsync<PromocodeDiscountModel>("booking/get-promocode-id", "promocode=" + BookingDetails.Promocode);
+                promotionDetails = await RestService.GetAsync<PromocodeDiscountModel>("booking/get-promocode-id", "promocode=" + BookingDetails.Promocode) ?? new PromocodeDiscountModel();
 
                 // A zero percentage is treated as an unknown code. Its values are still copied
                 // below, which gives a zero discount.
@@ -700,6 +691,10 @@ namespace Galvelin.Client.Pages.Web
                 {
                     await JS.ErrorMessage("Please enter valid Promocode", "Promocode Not Applied");
                 }
+            }
+            else
+            {
+                promotionDetails = new PromocodeDiscountModel();
             }
 
 

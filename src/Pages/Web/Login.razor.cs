@@ -106,7 +106,7 @@ namespace Galvelin.Client.Pages.Web
 
                 form.AddMarkupContent(41, "<div class=\"custom-control custom-checkbox ml-3\"><input type=\"checkbox\" class=\"custom-control-input \" id=\"defaultUnchecked\">\r\n\t\t\t<label class=\"custom-control-label \" for=\"defaultUnchecked\">Save Password</label>\r\n\t\t\t<span class=\"mr-3\" style=\"float: right;\">Forgot Password</span></div>\r\n\r\n\t\t");
                 form.AddMarkupContent(42, "<div class=\"row\"><div class=\"col-md-12 form-group mb-0\"><input type=\"submit\" class=\" btn-block btn-login my-3\" value=\"Login\"></div></div>\r\n\t\t");
-                form.AddMarkupContent(43, "<a O=\"sign-up\"><hr class=\"hr-text hr-text-reg\" data-content=\"Don’t have an account?\"></a>\r\n\r\n\t\t");
+                form.AddMarkupContent(43, "<a href=\"sign-up\"><hr class=\"hr-text hr-text-reg\" data-content=\"Don’t have an account?\"></a>\r\n\r\n\t\t");
 
                 form.OpenElement(44, "div");
                 form.AddAttribute(45, "class", "row login-end");

@@ -88,14 +88,15 @@ namespace Galvelin.Client.Pages.Web
 			// This tells the renderer that onchange writes back to "value", so the diff keeps the
 			// typed value in step with the model.
 			builder.SetUpdatesAttributeName("value");
-			// Every option reuses sequences 8 and 9. That only works because the list is fixed and
+			// Every option reuses sequences 8 to 10. That only works because the list is fixed and
 			// rendered in the same order every time.
 			foreach (var title in Titles)
 			{
-				// These options have no value attribute, so the browser submits the option text.
-				// Choosing "-Select-" therefore stores that text in Title.
+				// Each option's value is its text, but "-Select-" has an empty value, so choosing
+				// it again leaves Title empty and the required check refuses it.
 				builder.OpenElement(8, "option");
-				builder.AddContent(9, title);
+				builder.AddAttribute(9, "value", title == Titles[0] ? "" : title);
+				builder.AddContent(10, title);
 				builder.CloseElement();
 			}
 			builder.CloseElement();
@@ -103,8 +104,8 @@ namespace Galvelin.Client.Pages.Web
 			builder.CloseElement();
 			builder.CloseRegion();
 
-			AddInputGroup(builder, 2, "First Name", "inputEmail4", "text", "first-name", Model.FirstName, value => Model.FirstName = value, () => Model.FirstName);
-			AddInputGroup(builder, 3, "Last Name", "inputEmail4", "text", "Last-name", Model.LastName, value => Model.LastName = value, () => Model.LastName);
+			AddInputGroup(builder, 2, "First Name", "first-name", "text", "first-name", Model.FirstName, value => Model.FirstName = value, () => Model.FirstName);
+			AddInputGroup(builder, 3, "Last Name", "Last-name", "text", "Last-name", Model.LastName, value => Model.LastName = value, () => Model.LastName);
 			AddInputGroup(builder, 4, "Email Address", "inputEmail4", "email", "inputEmail4", Model.EmailAddress, value => Model.EmailAddress = value, () => Model.EmailAddress);
 			AddInputGroup(builder, 5, "Phone Number", "inputZip", "text", "inputZip", Model.Phone, value => Model.Phone = value, () => Model.Phone);
 

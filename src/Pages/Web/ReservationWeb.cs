@@ -362,7 +362,7 @@ namespace Galvelin.Client.Pages.Web
             builder.AddAttribute(142, "class", "container-fluid p-0 ");
             builder.OpenElement(143, "div");
             builder.AddAttribute(144, "class", "row");
-            builder.AddMarkupContent(145, "<div class=\"col-md-12\"><div class=\"room-list-header my-3 \"><h4> Rooms Available  <span> May 10 - May 20</span></h4></div></div>");
+            builder.AddMarkupContent(145, $"<div class=\"col-md-12\"><div class=\"room-list-header my-3 \"><h4> Rooms Available  <span> {PM?.CheckinDate:MMM d} - {PM?.CheckoutDate:MMM d}</span></h4></div></div>");
             // Iteration order matches the desktop list: room types in server order, then their
             // variants.
             foreach (RoomHeaderModel room in Model.Rooms)
@@ -392,7 +392,7 @@ namespace Galvelin.Client.Pages.Web
                     builder.AddAttribute(161, "class", "col-8 Available-room-body-left");
                     builder.OpenElement(162, "h4");
                     builder.AddContent(163, room.RoomName);
-                    builder.AddMarkupContent(164, " With Breakfast, Lunch & Dinner");
+                    builder.AddContent(164, " With " + roomVariant.MealType);
                     builder.CloseElement();
                     builder.AddMarkupContent(165, "\r\n                                            ");
                     builder.OpenElement(166, "p");
