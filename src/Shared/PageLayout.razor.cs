@@ -280,7 +280,7 @@ namespace Galvelin.Client.Shared
         private void GetNotifications()
         {
             // The path has no leading slash, so it resolves against the app's base URI.
-            Nav.NavigateTo($"notifications");
+            Nav.NavigateTo("notifications");
         }
 
         /// <summary>

@@ -309,7 +309,7 @@ namespace Galvelin.Client.Shared
 			await _localStorage.SetItemAsync("SearchData", Model);
 			// The reservation page is reached through navigation, and OnSearch is raised only
 			// after it, so listeners run once the route change has started.
-			Nav.NavigateTo($"reservation", false);
+			Nav.NavigateTo("reservation", false);
 			await OnSearch.InvokeAsync();
 		}
 		private async Task ShowPopup()

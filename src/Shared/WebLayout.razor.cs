@@ -55,7 +55,7 @@ namespace Galvelin.Client.Shared
                 authorizedBuilder.OpenElement(18, "a");
                 authorizedBuilder.AddAttribute(19, "class", "dropdown-item drop-down-menu-item");
                 // Blazor awaits the returned Task, so logout finishes before the handler ends.
-                authorizedBuilder.AddAttribute(20, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, (Func<Task>)Logout));
+                authorizedBuilder.AddAttribute(20, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, Logout));
                 authorizedBuilder.AddContent(21, "Logout");
                 authorizedBuilder.CloseElement();
                 authorizedBuilder.AddMarkupContent(22, "\r\n                                ");

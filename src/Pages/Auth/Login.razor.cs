@@ -43,7 +43,7 @@ namespace Galvelin.Client.Pages.Auth
 			builder.AddMarkupContent(15, "<h3 class=\"text-center  login-title mt-lg-4 mt-3\">Sign in to your account</h3>\n\n\t\t\t\t");
 
 			builder.OpenComponent<EditForm>(16);
-			builder.AddAttribute(17, "Model", (object)loginModel);
+			builder.AddAttribute(17, "Model", loginModel);
 			// Runs only after the data annotations pass for the whole model, not just the fields
 			// now shown. The second submit posts this same model, so the first step's username and
 			// password are sent again with the chosen client and branch.

@@ -75,7 +75,7 @@ namespace Galvelin.Client.Pages.Web
             // diff successive renders. Numbers repeated inside the guest loop are the same
             // location and so are expected.
             builder.OpenComponent<EditForm>(0);
-            builder.AddAttribute(1, "Model", (object)BookingDetails);
+            builder.AddAttribute(1, "Model", BookingDetails);
             builder.AddAttribute(2, "ChildContent", (RenderFragment<EditContext>)(context => content =>
             {
                 Div(content, 3, "container mb-5 w-100 ");
@@ -166,7 +166,7 @@ namespace Galvelin.Client.Pages.Web
                     header.OpenElement(67, "button");
                     header.AddAttribute(68, "type", "button");
                     header.AddAttribute(69, "class", "btn btn-primary");
-                    header.AddAttribute(70, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(() => Nav.NavigateTo("login/confirm-booking", false))));
+                    header.AddAttribute(70, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Nav.NavigateTo("login/confirm-booking", false)));
                     header.AddMarkupContent(71, "SIGN IN");
                     header.CloseElement();
                     header.AddMarkupContent(72, "   TO BOOK FAST");
@@ -233,7 +233,7 @@ namespace Galvelin.Client.Pages.Web
                 content.AddContent(124, " Add Guest ");
                 content.OpenElement(125, "a");
                 content.AddAttribute(126, "class", "btn");
-                content.AddAttribute(127, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(AddGuest)));
+                content.AddAttribute(127, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, AddGuest));
                 content.AddMarkupContent(128, "<i><img src=\"/assets-web/images/rooms/icon/add-more.png\"></i>");
                 content.CloseElement();
                 content.CloseElement();
@@ -291,7 +291,7 @@ namespace Galvelin.Client.Pages.Web
                         contact.OpenElement(168, "button");
                         contact.AddAttribute(169, "type", "button");
                         contact.AddAttribute(170, "class", "btn btn-primary mt-2 w-100");
-                        contact.AddAttribute(171, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(ResentOTP)));
+                        contact.AddAttribute(171, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, ResentOTP));
                         contact.AddContent(172, "Resent OTP");
                         contact.CloseElement();
                         contact.CloseElement();
@@ -322,7 +322,7 @@ namespace Galvelin.Client.Pages.Web
                 content.OpenElement(191, "i");
                 content.AddAttribute(192, "class", "fa fa-gift");
                 content.AddAttribute(193, "aria-hidden", "true");
-                content.AddAttribute(194, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(GetPromotionDetails)));
+                content.AddAttribute(194, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, GetPromotionDetails));
                 content.CloseElement();
                 content.CloseElement();
                 content.CloseElement();
@@ -431,7 +431,7 @@ namespace Galvelin.Client.Pages.Web
                 content.AddAttribute(262, "class", "btn btn-lg btn-proceed-pay");
                 // Saves through SaveAsync. That method does its own field checks and does not
                 // consult the EditContext.
-                content.AddAttribute(263, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(() => SaveAsync())));
+                content.AddAttribute(263, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, () => SaveAsync()));
                 content.AddContent(264, "PROCEED");
                 content.CloseElement();
                 content.AddMarkupContent(265, "<br> <br>");
@@ -498,7 +498,7 @@ namespace Galvelin.Client.Pages.Web
                 content.OpenElement(315, "i");
                 content.AddAttribute(316, "class", "fa fa-gift");
                 content.AddAttribute(317, "aria-hidden", "true");
-                content.AddAttribute(318, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(GetPromotionDetails)));
+                content.AddAttribute(318, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, GetPromotionDetails));
                 content.CloseElement();
                 content.CloseElement();
                 content.CloseElement();

@@ -35,7 +35,7 @@ namespace Galvelin.Client.Pages.Web
                 return;
             }
 
-            var result = await RestService.PostAsync<SuccessResponse,ContactUs>($"cms/save-contact-us", Model, true);
+            var result = await RestService.PostAsync<SuccessResponse,ContactUs>("cms/save-contact-us", Model, true);
             // A null result leaves the form filled so the visitor can resend without retyping.
             if (result != null)
             {

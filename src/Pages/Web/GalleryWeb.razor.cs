@@ -25,7 +25,7 @@ namespace Galvelin.Client.Pages.Web
         public List<GalleryListModel> Gallery = new List<GalleryListModel>();
         protected override async Task OnInitializedAsync()
         {
-            Gallery = await RestService.GetAsync<List<GalleryListModel>>($"cms/get-gallery", "", false);
+            Gallery = await RestService.GetAsync<List<GalleryListModel>>("cms/get-gallery", "", false);
         }
 
         /// <summary>

@@ -57,7 +57,7 @@ namespace Galvelin.Client.Pages.Web
 			builder.AddAttribute(5, "class", "registration-form container-fluid");
 			builder.OpenComponent<EditForm>(6);
 			builder.AddAttribute(7, "class", "form");
-			builder.AddAttribute(8, "Model", (object)Model);
+			builder.AddAttribute(8, "Model", Model);
 			// This runs only after the DataAnnotationsValidator below reports no errors.
 			builder.AddAttribute(9, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SaveAsync));
 			// The EditContext argument is not used. The fields are bound directly to Model
@@ -127,7 +127,7 @@ namespace Galvelin.Client.Pages.Web
 				builder.OpenElement(9, "option");
 				// The option value is sent as a string, and the int? binder parses it back into
 				// CountryID.
-				builder.AddAttribute(10, "value", (object)c.ID);
+				builder.AddAttribute(10, "value", c.ID);
 				builder.AddContent(11, c.Value);
 				builder.CloseElement();
 			}

@@ -18,7 +18,7 @@ namespace Galvelin.Client.Pages.Web
     /// from the fixed header and facility markup below.
     /// </summary>
     [Layout(typeof(Shared.WebLayout))]
-    [Microsoft.AspNetCore.Components.Route("/services")]
+    [Route("/services")]
     public class ServicesWeb : ComponentBase
     {
         [Inject] IJSRuntime JS { get; set; } = default!;

@@ -22,14 +22,14 @@ namespace Galvelin.Client.Pages.Dashboard.Activity
     /// Only users in the "Bookings" role can reach this page, which is routed at /bookings.
     /// </summary>
     [Authorize(Roles = "Bookings")]
-    [Microsoft.AspNetCore.Components.Route("/bookings")]
-    public class BookingList : Microsoft.AspNetCore.Components.ComponentBase
+    [Route("/bookings")]
+    public class BookingList : ComponentBase
     {
         #region Injecting
-        [Microsoft.AspNetCore.Components.Inject] private IJSRuntime JS { get; set; }
-        [Microsoft.AspNetCore.Components.Inject] private IStringLocalizer<Resource> Localizer { get; set; }
-        [Microsoft.AspNetCore.Components.Inject] private Microsoft.AspNetCore.Components.NavigationManager Nav { get; set; }
-        [Microsoft.AspNetCore.Components.Inject] private IRestService RestService { get; set; }
+        [Inject] private IJSRuntime JS { get; set; }
+        [Inject] private IStringLocalizer<Resource> Localizer { get; set; }
+        [Inject] private NavigationManager Nav { get; set; }
+        [Inject] private IRestService RestService { get; set; }
         #endregion
 
         #region Param
@@ -52,7 +52,7 @@ namespace Galvelin.Client.Pages.Dashboard.Activity
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<PageLayout>(0);
-            builder.AddAttribute(1, "Title", (string)Localizer["Bookings"]);
+            builder.AddAttribute(1, "Title", Localizer["Bookings"]);
             builder.AddAttribute(2, "ShowSearch", true);
             // The callback is created with this component as receiver, so the page re-renders once
             // SearchData finishes.
@@ -71,7 +71,7 @@ namespace Galvelin.Client.Pages.Dashboard.Activity
             builder.AddAttribute(10, "class", "card-body p-4");
 
             builder.OpenComponent<EditForm>(11);
-            builder.AddAttribute(12, "Model", (object)SearchModel);
+            builder.AddAttribute(12, "Model", SearchModel);
             builder.AddAttribute(13, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, LoadData));
             builder.AddAttribute(14, "class", "row m-0");
             // The EditContext argument goes unused; the fields bind straight to SearchModel.
@@ -120,7 +120,7 @@ namespace Galvelin.Client.Pages.Dashboard.Activity
             // directly without going through EditForm validation.
             builder.AddAttribute(48, "type", "button");
             builder.AddAttribute(49, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, LoadData));
-            builder.AddContent(50, (string)Localizer["Show"]);
+            builder.AddContent(50, Localizer["Show"]);
             builder.CloseElement();
             builder.CloseElement();
             builder.CloseElement();
@@ -141,7 +141,7 @@ namespace Galvelin.Client.Pages.Dashboard.Activity
             builder.OpenElement(sequence + 4, "label");
             // The label text is also the resource key, and IStringLocalizer falls back to the key
             // when no entry exists.
-            builder.AddContent(sequence + 5, (string)Localizer[label]);
+            builder.AddContent(sequence + 5, Localizer[label]);
             builder.CloseElement();
             builder.OpenComponent<InputDate<DateTime?>>(sequence + 7);
             builder.AddAttribute(sequence + 8, "class", "form-control p-3 text-left rounded-cu date-box");
@@ -171,7 +171,7 @@ namespace Galvelin.Client.Pages.Dashboard.Activity
             builder.OpenElement(sequence, "th");
             builder.AddAttribute(sequence + 1, "scope", "col");
             builder.OpenElement(sequence + 2, "span");
-            builder.AddContent(sequence + 3, (string)Localizer[label]);
+            builder.AddContent(sequence + 3, Localizer[label]);
             builder.CloseElement();
             builder.CloseElement();
         }
@@ -187,7 +187,7 @@ namespace Galvelin.Client.Pages.Dashboard.Activity
             builder.AddAttribute(95, "class", "info-user ml-3");
             builder.OpenElement(96, "div");
             builder.AddAttribute(97, "class", "username");
-            builder.AddContent(98, (object)row.BookingNo);
+            builder.AddContent(98, row.BookingNo);
             builder.CloseElement();
             builder.CloseElement();
             builder.CloseElement();

@@ -173,7 +173,7 @@ namespace Galvelin.Client.Pages.Dashboard.Activity
             {
                 // Replaces the whole Model object, not its fields. The EditForm picks up the new
                 // instance on the render after this await.
-                Model = await RestService.GetAsync<ContactUs>("contact-us/get", string.Format("id={0}", Id), false) ?? Model;
+                Model = await RestService.GetAsync<ContactUs>("contact-us/get", $"id={Id}", false) ?? Model;
             }
         }
         #endregion On Initialized

@@ -49,7 +49,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<PageLayout>(0);
-            builder.AddAttribute(1, "Title", (string)Localizer["Events"]);
+            builder.AddAttribute(1, "Title", Localizer["Events"]);
             builder.AddAttribute(2, "AddPageURL", "event");
             builder.AddAttribute(3, "ShowSearch", true);
             builder.AddAttribute(4, "OnSearch", EventCallback.Factory.Create<string>(this, SearchData));
@@ -65,14 +65,14 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     header.AddAttribute(11, "scope", "col");
                     header.AddAttribute(12, "style", "width: 40%;");
                     header.OpenElement(13, "span");
-                    header.AddContent(14, (string)Localizer["Event Name"]);
+                    header.AddContent(14, Localizer["Event Name"]);
                     header.CloseElement();
                     header.CloseElement();
                     header.OpenElement(16, "th");
                     header.AddAttribute(17, "scope", "col");
                     header.AddAttribute(18, "class", "text-right");
                     header.OpenElement(19, "span");
-                    header.AddContent(20, (string)Localizer["Action"]);
+                    header.AddContent(20, Localizer["Action"]);
                     header.CloseElement();
                     header.CloseElement();
                 }));

@@ -61,7 +61,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<PageLayout>(0);
-            builder.AddAttribute(1, "Title", (string)Localizer["Add New Event"]);
+            builder.AddAttribute(1, "Title", Localizer["Add New Event"]);
             builder.AddAttribute(2, "ChildContent", (RenderFragment)(content =>
             {
                 content.OpenElement(3, "div");
@@ -71,7 +71,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                 content.OpenElement(7, "div");
                 content.AddAttribute(8, "class", "card-body mt-5");
                 content.OpenComponent<EditForm>(9);
-                content.AddAttribute(10, "Model", (object)Model);
+                content.AddAttribute(10, "Model", Model);
                 content.AddAttribute(11, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SaveAsync));
                 // Every bound input reads from Model and writes back to it, so replacing Model in
                 // OnInitializedAsync updates the form on the next render.
@@ -83,7 +83,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     form.AddAttribute(16, "class", "row pl-3 pr-3");
 
                     form.OpenComponent<TextBox>(17);
-                    form.AddAttribute(18, "Label", (string)Localizer["Event Name"]);
+                    form.AddAttribute(18, "Label", Localizer["Event Name"]);
                     form.AddAttribute(19, "FormGroupClass", "col-12");
                     form.AddAttribute(20, "Value", Model.EventName);
                     form.AddAttribute(21, "ValueChanged", EventCallback.Factory.Create<string>(this, value => Model.EventName = value));
@@ -115,7 +115,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     form.OpenElement(40, "div");
                     form.AddAttribute(41, "class", "form-group p-0 mb-4");
                     form.OpenElement(42, "label");
-                    form.AddContent(43, (string)Localizer["Event Date"]);
+                    form.AddContent(43, Localizer["Event Date"]);
                     form.CloseElement();
                     // Nullable so a new event can start with no date instead of DateTime.MinValue.
                     form.OpenComponent<InputDate<DateTime?>>(45);
@@ -145,7 +145,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     form.OpenElement(60, "button");
                     form.AddAttribute(61, "type", "submit");
                     form.AddAttribute(62, "class", "btn btn-secondary  pt-3 pb-3 pl-5 pr-5 rounded  mx-auto");
-                    form.AddContent(63, (string)Localizer["Save"]);
+                    form.AddContent(63, Localizer["Save"]);
                     form.CloseElement();
                     form.CloseElement();
                 }));

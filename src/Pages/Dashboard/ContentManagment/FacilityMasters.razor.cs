@@ -47,7 +47,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<PageLayout>(0);
-            builder.AddAttribute(1, "Title", (string)Localizer["Facility Masters"]);
+            builder.AddAttribute(1, "Title", Localizer["Facility Masters"]);
             builder.AddAttribute(2, "AddPageURL", "facility-master");
             builder.AddAttribute(3, "ShowSearch", true);
             builder.AddAttribute(4, "OnSearch", EventCallback.Factory.Create<string>(this, SearchData));
@@ -63,14 +63,14 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     header.AddAttribute(11, "scope", "col");
                     header.AddAttribute(12, "style", "width: 40%;");
                     header.OpenElement(13, "span");
-                    header.AddContent(14, (string)Localizer["Facility Name"]);
+                    header.AddContent(14, Localizer["Facility Name"]);
                     header.CloseElement();
                     header.CloseElement();
                     header.OpenElement(16, "th");
                     header.AddAttribute(17, "scope", "col");
                     header.AddAttribute(18, "class", "text-right");
                     header.OpenElement(19, "span");
-                    header.AddContent(20, (string)Localizer["Action"]);
+                    header.AddContent(20, Localizer["Action"]);
                     header.CloseElement();
                     header.CloseElement();
                 }));

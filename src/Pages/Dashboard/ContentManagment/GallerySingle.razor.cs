@@ -51,7 +51,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             if (Id != 0)
                 Model = await RestService.GetAsync<Gallery>("gallery/get", $"id={Id}", false) ?? Model;
 
-            Categories = await RestService.GetAsync<List<CommonModel.IdnValuePair>>("gallery/get-gallery-categories", "", false);
+            Categories = await RestService.GetAsync<List<IdnValuePair>>("gallery/get-gallery-categories", "", false);
         }
 
         private async Task SaveAsync()

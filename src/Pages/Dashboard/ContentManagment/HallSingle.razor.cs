@@ -48,7 +48,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<Shared.PageLayout>(0);
-            builder.AddAttribute(1, "Title", (string)Localizer["Add New Hall"]);
+            builder.AddAttribute(1, "Title", Localizer["Add New Hall"]);
             builder.AddAttribute(2, "ChildContent", (RenderFragment)(childBuilder =>
             {
                 childBuilder.OpenElement(3, "div");
@@ -67,7 +67,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     formBuilder.OpenElement(15, "div");
                     formBuilder.AddAttribute(16, "class", "row pl-3 pr-3");
                     formBuilder.OpenComponent<TextBox>(17);
-                    formBuilder.AddAttribute(18, "Label", (string)Localizer["Hall Name"]);
+                    formBuilder.AddAttribute(18, "Label", Localizer["Hall Name"]);
                     formBuilder.AddAttribute(19, "FormGroupClass", "col-12");
                     // ValidationFor and ValueExpression point at the same property so validation
                     // messages attach to the field being edited.
@@ -109,7 +109,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     formBuilder.OpenElement(48, "button");
                     formBuilder.AddAttribute(49, "type", "submit");
                     formBuilder.AddAttribute(50, "class", "btn btn-secondary  pt-3 pb-3 pl-5 pr-5 rounded  mx-auto");
-                    formBuilder.AddContent(51, (string)Localizer["Save"]);
+                    formBuilder.AddContent(51, Localizer["Save"]);
                     formBuilder.CloseElement();
                     formBuilder.CloseElement();
                 }));

@@ -23,7 +23,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
     [Authorize(Roles = "Halls")]
     public class Halls : ComponentBase
     {
-        List<Galvelin.Shared.Tables.Hall> Data;
+        List<Hall> Data;
         [Inject]
         private IJSRuntime JS { get; set; }
         [Inject]
@@ -50,7 +50,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<Shared.PageLayout>(0);
-            builder.AddAttribute(1, "Title", (string)Localizer["Halls"]);
+            builder.AddAttribute(1, "Title", Localizer["Halls"]);
             builder.AddAttribute(2, "AddPageURL", "hall");
             builder.AddAttribute(3, "ShowSearch", true);
             // Each search posts the whole search model, so the page index last chosen in the pager
@@ -58,7 +58,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             builder.AddAttribute(4, "OnSearch", EventCallback.Factory.Create<string>(this, SearchData));
             builder.AddAttribute(5, "ChildContent", (RenderFragment)(childBuilder =>
             {
-                childBuilder.OpenComponent<Grid<Galvelin.Shared.Tables.Hall>>(6);
+                childBuilder.OpenComponent<Grid<Hall>>(6);
                 childBuilder.AddAttribute(7, "Class", "m-0");
                 childBuilder.AddAttribute(8, "TableClass", "table-striped");
                 childBuilder.AddAttribute(9, "Items", Data);
@@ -68,20 +68,20 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     headerBuilder.AddAttribute(12, "scope", "col");
                     headerBuilder.AddAttribute(13, "style", "width: 40%;");
                     headerBuilder.OpenElement(14, "span");
-                    headerBuilder.AddContent(15, (string)Localizer["Hall Name"]);
+                    headerBuilder.AddContent(15, Localizer["Hall Name"]);
                     headerBuilder.CloseElement();
                     headerBuilder.CloseElement();
                     headerBuilder.OpenElement(17, "th");
                     headerBuilder.AddAttribute(18, "scope", "col");
                     headerBuilder.AddAttribute(19, "class", "text-right");
                     headerBuilder.OpenElement(20, "span");
-                    headerBuilder.AddContent(21, (string)Localizer["Action"]);
+                    headerBuilder.AddContent(21, Localizer["Action"]);
                     headerBuilder.CloseElement();
                     headerBuilder.CloseElement();
                 }));
                 // The row template captures context per item, so each edit or delete callback
                 // carries its own HallID.
-                childBuilder.AddAttribute(22, "GridRow", (RenderFragment<Galvelin.Shared.Tables.Hall>)(context => rowBuilder =>
+                childBuilder.AddAttribute(22, "GridRow", (RenderFragment<Hall>)(context => rowBuilder =>
                 {
                     rowBuilder.OpenElement(23, "td");
                     rowBuilder.OpenElement(24, "div");
@@ -133,7 +133,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         /// </summary>
         protected async Task LoadData()
         {
-            ViewModel = await RestService.PostAsync<PagedList<Galvelin.Shared.Tables.Hall>, PagedListPostModel>("hall/get-all", searchModel, true) ?? ViewModel;
+            ViewModel = await RestService.PostAsync<PagedList<Hall>, PagedListPostModel>("hall/get-all", searchModel, true) ?? ViewModel;
             // Data is null until this first completes, so the grid receives null on the first
             // render.
             Data = ViewModel.Data;

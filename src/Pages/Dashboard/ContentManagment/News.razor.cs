@@ -40,7 +40,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<Shared.PageLayout>(0);
-            builder.AddAttribute(1, "Title", (string)Localizer["News"]);
+            builder.AddAttribute(1, "Title", Localizer["News"]);
             builder.AddAttribute(2, "AddPageURL", "news");
             // The search box sends its text to SearchData, which sets searchModel.SearchString and
             // reloads.
@@ -58,14 +58,14 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     headerBuilder.AddAttribute(11, "scope", "col");
                     headerBuilder.AddAttribute(12, "style", "width: 40%;");
                     headerBuilder.OpenElement(13, "span");
-                    headerBuilder.AddContent(14, (string)Localizer["NewsTitle"]);
+                    headerBuilder.AddContent(14, Localizer["NewsTitle"]);
                     headerBuilder.CloseElement();
                     headerBuilder.CloseElement();
                     headerBuilder.OpenElement(16, "th");
                     headerBuilder.AddAttribute(17, "scope", "col");
                     headerBuilder.AddAttribute(18, "class", "text-right");
                     headerBuilder.OpenElement(19, "span");
-                    headerBuilder.AddContent(20, (string)Localizer["Action"]);
+                    headerBuilder.AddContent(20, Localizer["Action"]);
                     headerBuilder.CloseElement();
                     headerBuilder.CloseElement();
                 }));

@@ -39,7 +39,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<PageLayout>(0);
-            builder.AddAttribute(1, "Title", (string)Localizer["Add New "]);
+            builder.AddAttribute(1, "Title", Localizer["Add New "]);
             builder.AddAttribute(2, "ChildContent", (RenderFragment)(layout =>
             {
                 layout.OpenElement(3, "div");
@@ -62,7 +62,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     form.AddAttribute(16, "class", "row pl-3 pr-3");
 
                     form.OpenComponent<TextBox>(17);
-                    form.AddAttribute(18, "Label", (string)Localizer["News Title"]);
+                    form.AddAttribute(18, "Label", Localizer["News Title"]);
                     form.AddAttribute(19, "FormGroupClass", "col-12");
                     form.AddAttribute(20, "ValidationFor", (Expression<Func<string>>)(() => Model.Title));
                     form.AddAttribute(21, "Value", Model.Title);
@@ -91,7 +91,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     form.OpenElement(38, "div");
                     form.AddAttribute(39, "class", "form-group p-0 mb-4");
                     form.OpenElement(40, "label");
-                    form.AddContent(41, (string)Localizer["Date"]);
+                    form.AddContent(41, Localizer["Date"]);
                     form.CloseElement();
                     form.AddMarkupContent(42, "\n");
                     // Nullable DateTime lets the date stay blank; the input writes null back when
@@ -149,7 +149,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     form.OpenElement(72, "button");
                     form.AddAttribute(73, "type", "submit");
                     form.AddAttribute(74, "class", "btn btn-secondary  pt-3 pb-3 pl-5 pr-5 rounded  mx-auto");
-                    form.AddContent(75, (string)Localizer["Save"]);
+                    form.AddContent(75, Localizer["Save"]);
                     form.CloseElement();
                     form.CloseElement();
                 }));

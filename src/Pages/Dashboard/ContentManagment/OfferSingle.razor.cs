@@ -39,7 +39,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<PageLayout>(0);
-            builder.AddAttribute(1, "Title", (string)Localizer["Add New Offer"]);
+            builder.AddAttribute(1, "Title", Localizer["Add New Offer"]);
             builder.AddAttribute(2, "ChildContent", (RenderFragment)(layout =>
             {
                 layout.OpenElement(3, "div");
@@ -62,7 +62,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     form.AddAttribute(16, "class", "row pl-3 pr-3");
 
                     form.OpenComponent<TextBox>(17);
-                    form.AddAttribute(18, "Label", (string)Localizer["Offer Name"]);
+                    form.AddAttribute(18, "Label", Localizer["Offer Name"]);
                     form.AddAttribute(19, "FormGroupClass", "col-12");
                     form.AddAttribute(20, "ValidationFor", (Expression<Func<string>>)(() => Model.OfferName));
                     form.AddAttribute(21, "Value", Model.OfferName);
@@ -112,7 +112,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     form.OpenElement(48, "button");
                     form.AddAttribute(49, "type", "submit");
                     form.AddAttribute(50, "class", "btn btn-secondary  pt-3 pb-3 pl-5 pr-5 rounded  mx-auto");
-                    form.AddContent(51, (string)Localizer["Save"]);
+                    form.AddContent(51, Localizer["Save"]);
                     form.CloseElement();
                     form.CloseElement();
                 }));

@@ -41,7 +41,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<PageLayout>(0);
-            builder.AddAttribute(1, "Title", (string)Localizer["Offers"]);
+            builder.AddAttribute(1, "Title", Localizer["Offers"]);
             // The layout's add button goes to the create form at /offer.
             builder.AddAttribute(2, "AddPageURL", "offer");
             builder.AddAttribute(3, "ShowSearch", true);
@@ -58,7 +58,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     header.AddAttribute(11, "scope", "col");
                     header.AddAttribute(12, "style", "width: 40%;");
                     header.OpenElement(13, "span");
-                    header.AddContent(14, (string)Localizer["Offer Name"]);
+                    header.AddContent(14, Localizer["Offer Name"]);
                     header.CloseElement();
                     header.CloseElement();
                     header.AddMarkupContent(15, "\n");
@@ -66,7 +66,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     header.AddAttribute(17, "scope", "col");
                     header.AddAttribute(18, "class", "text-right");
                     header.OpenElement(19, "span");
-                    header.AddContent(20, (string)Localizer["Action"]);
+                    header.AddContent(20, Localizer["Action"]);
                     header.CloseElement();
                     header.CloseElement();
                 }));

@@ -45,7 +45,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<PageLayout>(0);
-            builder.AddAttribute(1, "Title", (string)Localizer["Add New Facility"]);
+            builder.AddAttribute(1, "Title", Localizer["Add New Facility"]);
             // The sequence numbers passed to the builder must stay fixed per call site, since
             // Blazor diffs on them; when adding elements, pick new numbers rather than
             // renumbering.
@@ -58,7 +58,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                 content.OpenElement(7, "div");
                 content.AddAttribute(8, "class", "card-body mt-5");
                 content.OpenComponent<EditForm>(9);
-                content.AddAttribute(10, "Model", (object)Model);
+                content.AddAttribute(10, "Model", Model);
                 // SaveAsync runs only after DataAnnotationsValidator passes, so the attributes on
                 // Service decide what blocks a save.
                 content.AddAttribute(11, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SaveAsync));
@@ -70,7 +70,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     form.AddAttribute(16, "class", "row pl-3 pr-3");
 
                     form.OpenComponent<TextBox>(17);
-                    form.AddAttribute(18, "Label", (string)Localizer["Facility Name"]);
+                    form.AddAttribute(18, "Label", Localizer["Facility Name"]);
                     form.AddAttribute(19, "FormGroupClass", "col-12");
                     // ValidationFor and ValueExpression both point at ServiceName so errors are
                     // matched to this field in the EditContext.
@@ -105,7 +105,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     form.OpenElement(41, "button");
                     form.AddAttribute(42, "type", "submit");
                     form.AddAttribute(43, "class", "btn btn-secondary  pt-3 pb-3 pl-5 pr-5 rounded  mx-auto");
-                    form.AddContent(44, (string)Localizer["Save"]);
+                    form.AddContent(44, Localizer["Save"]);
                     form.CloseElement();
                     form.CloseElement();
                 }));

@@ -42,7 +42,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<PageLayout>(0);
-            builder.AddAttribute(1, "Title", (string)Localizer["Add New "]);
+            builder.AddAttribute(1, "Title", Localizer["Add New "]);
             builder.AddAttribute(2, "ChildContent", (RenderFragment)(content =>
             {
                 content.OpenElement(3, "div");
@@ -54,7 +54,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                 content.OpenComponent<EditForm>(9);
                 // EditForm takes a Model instance; when the loaded Model replaces it, the form's
                 // context is built again for the new object.
-                content.AddAttribute(10, "Model", (object)Model);
+                content.AddAttribute(10, "Model", Model);
                 content.AddAttribute(11, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, SaveAsync));
                 content.AddAttribute(12, "ChildContent", (RenderFragment<EditContext>)(editContext => form =>
                 {
@@ -64,7 +64,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     form.AddAttribute(16, "class", "row pl-3 pr-3");
 
                     form.OpenComponent<TextBox>(17);
-                    form.AddAttribute(18, "Label", (string)Localizer["Title"]);
+                    form.AddAttribute(18, "Label", Localizer["Title"]);
                     form.AddAttribute(19, "FormGroupClass", "col-12");
                     form.AddAttribute(20, "ValidationFor", (Expression<Func<string>>)(() => Model.Title));
                     form.AddAttribute(21, "Value", Model.Title);
@@ -111,7 +111,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     form.OpenElement(48, "button");
                     form.AddAttribute(49, "type", "submit");
                     form.AddAttribute(50, "class", "btn btn-secondary  pt-3 pb-3 pl-5 pr-5 rounded  mx-auto");
-                    form.AddContent(51, (string)Localizer["Save"]);
+                    form.AddContent(51, Localizer["Save"]);
                     form.CloseElement();
                     form.CloseElement();
                 }));

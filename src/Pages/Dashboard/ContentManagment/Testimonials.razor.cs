@@ -46,7 +46,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<PageLayout>(0);
-            builder.AddAttribute(1, "Title", (string)Localizer["Testimonial"]);
+            builder.AddAttribute(1, "Title", Localizer["Testimonial"]);
             // The add button in PageLayout goes to the TestimonialSingle route with no id, which
             // opens it in add mode.
             builder.AddAttribute(2, "AddPageURL", "testimonials");
@@ -64,14 +64,14 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     header.AddAttribute(11, "scope", "col");
                     header.AddAttribute(12, "style", "width: 40%;");
                     header.OpenElement(13, "span");
-                    header.AddContent(14, (string)Localizer["Title"]);
+                    header.AddContent(14, Localizer["Title"]);
                     header.CloseElement();
                     header.CloseElement();
                     header.OpenElement(16, "th");
                     header.AddAttribute(17, "scope", "col");
                     header.AddAttribute(18, "class", "text-right");
                     header.OpenElement(19, "span");
-                    header.AddContent(20, (string)Localizer["Action"]);
+                    header.AddContent(20, Localizer["Action"]);
                     header.CloseElement();
                     header.CloseElement();
                 }));

@@ -52,7 +52,7 @@ namespace Galvelin.Client.Pages.Dashboard.Customer
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<PageLayout>(0);
-            builder.AddAttribute(1, "Title", (string)Localizer["My Bookings"]);
+            builder.AddAttribute(1, "Title", Localizer["My Bookings"]);
             builder.AddAttribute(2, "AddPageURL", "reservation");
             builder.AddAttribute(3, "ShowSearch", true);
             builder.AddAttribute(4, "OnSearch", EventCallback.Factory.Create<string>(this, SearchData));
@@ -87,12 +87,12 @@ namespace Galvelin.Client.Pages.Dashboard.Customer
             builder.OpenElement(0, "th");
             builder.AddAttribute(1, "scope", "col");
             builder.OpenElement(2, "span");
-            builder.AddContent(3, (string)Localizer["Invoice No"]);
+            builder.AddContent(3, Localizer["Invoice No"]);
             builder.CloseElement();
             builder.CloseElement();
             builder.OpenElement(4, "th");
             builder.AddAttribute(5, "scope", "col");
-            builder.AddContent(6, (string)Localizer["Date"]);
+            builder.AddContent(6, Localizer["Date"]);
             builder.CloseElement();
             builder.AddMarkupContent(7, "<th scope=\"col\">View</th>");
         }

@@ -58,7 +58,7 @@ namespace Galvelin.Client.Pages.Dashboard.Customer
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<PageLayout>(0);
-            builder.AddAttribute(1, "Title", (string)Localizer["View Booking"]);
+            builder.AddAttribute(1, "Title", Localizer["View Booking"]);
             builder.AddAttribute(2, "ChildContent", (RenderFragment)RenderPage);
             builder.CloseComponent();
         }
@@ -91,16 +91,16 @@ namespace Galvelin.Client.Pages.Dashboard.Customer
         {
             builder.OpenElement(0, "div");
             builder.AddAttribute(1, "class", "row pl-3 pr-3");
-            RenderNumberBox(builder, 2, (string)Localizer["Booking No"], "col-3", Model.Details.BookingNo, value => Model.Details.BookingNo = value, () => Model.Details.BookingNo);
-            RenderDateField(builder, 3, (string)Localizer["Booking Date"], Model.Details.Date, value => Model.Details.Date = value, () => Model.Details.Date);
-            RenderDateField(builder, 4, (string)Localizer["CheckIn"], Model.Details.CheckIn, value => Model.Details.CheckIn = value, () => Model.Details.CheckIn);
-            RenderDateField(builder, 5, (string)Localizer["CheckOut"], Model.Details.CheckOut, value => Model.Details.CheckOut = value, () => Model.Details.CheckOut);
-            RenderTextBox(builder, 6, (string)Localizer["Email Address"], "col-6", Model.Details.EmailAddress, value => Model.Details.EmailAddress = value, () => Model.Details.EmailAddress);
-            RenderTextBox(builder, 7, (string)Localizer["Phone"], "col-6 pl-2", Model.Details.Phone, value => Model.Details.Phone = value, () => Model.Details.Phone);
+            RenderNumberBox(builder, 2, Localizer["Booking No"], "col-3", Model.Details.BookingNo, value => Model.Details.BookingNo = value, () => Model.Details.BookingNo);
+            RenderDateField(builder, 3, Localizer["Booking Date"], Model.Details.Date, value => Model.Details.Date = value, () => Model.Details.Date);
+            RenderDateField(builder, 4, Localizer["CheckIn"], Model.Details.CheckIn, value => Model.Details.CheckIn = value, () => Model.Details.CheckIn);
+            RenderDateField(builder, 5, Localizer["CheckOut"], Model.Details.CheckOut, value => Model.Details.CheckOut = value, () => Model.Details.CheckOut);
+            RenderTextBox(builder, 6, Localizer["Email Address"], "col-6", Model.Details.EmailAddress, value => Model.Details.EmailAddress = value, () => Model.Details.EmailAddress);
+            RenderTextBox(builder, 7, Localizer["Phone"], "col-6 pl-2", Model.Details.Phone, value => Model.Details.Phone = value, () => Model.Details.Phone);
             // A cash booking gets the same left padding as the neighbouring fields, while an
             // online one does not.
             RenderPaymentMode(builder, 8, Model.Details.IsCOD ? "col-md-3 pl-2" : "col-md-3", Model.Details.IsCOD ? "Cash" : "Online");
-            RenderNumberBox(builder, 9, (string)Localizer["Amount Paid"], "col-3 pl-2", Model.Details.PaidAmount, value => Model.Details.PaidAmount = value, () => Model.Details.PaidAmount);
+            RenderNumberBox(builder, 9, Localizer["Amount Paid"], "col-3 pl-2", Model.Details.PaidAmount, value => Model.Details.PaidAmount = value, () => Model.Details.PaidAmount);
             builder.AddMarkupContent(10, "<div class=\"col-6\"></div>");
             builder.CloseElement();
         }
@@ -167,7 +167,7 @@ namespace Galvelin.Client.Pages.Dashboard.Customer
             builder.OpenElement(2, "div");
             builder.AddAttribute(3, "class", "form-group p-0 mb-4");
             builder.OpenElement(4, "label");
-            builder.AddContent(5, (string)Localizer["Payment Mode"]);
+            builder.AddContent(5, Localizer["Payment Mode"]);
             builder.CloseElement();
             // The mode is written straight into raw markup, so it must only ever be one of the
             // fixed literals the caller passes.

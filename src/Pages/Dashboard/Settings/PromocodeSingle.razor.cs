@@ -151,7 +151,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
                     form.AddAttribute(69, "checked", BindConverter.FormatValue(Model.IsActive));
                     // The binder starts from the current IsActive value and writes the box state
                     // back to Model on change.
-                    form.AddAttribute(70, "onchange", EventCallback.Factory.CreateBinder(this, new Action<bool>(value => Model.IsActive = value), Model.IsActive));
+                    form.AddAttribute(70, "onchange", EventCallback.Factory.CreateBinder(this, value => Model.IsActive = value, Model.IsActive));
                     // Tells the renderer that the onchange handler updates the DOM "checked"
                     // property, so the next diff does not undo the user's click.
                     form.SetUpdatesAttributeName("checked");

@@ -60,7 +60,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<PageLayout>(0);
-            builder.AddAttribute(1, "Title", (string)Localizer["Add New Room"]);
+            builder.AddAttribute(1, "Title", Localizer["Add New Room"]);
             builder.AddAttribute(2, "ChildContent", (RenderFragment)(page =>
             {
                 page.OpenElement(3, "div");
@@ -103,7 +103,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
                     form.AddAttribute(28, "class", "row");
 
                     form.OpenComponent<TextBox>(29);
-                    form.AddAttribute(30, "Label", (string)Localizer["Room Type Name"]);
+                    form.AddAttribute(30, "Label", Localizer["Room Type Name"]);
                     form.AddAttribute(31, "FormGroupClass", "col-12");
                     form.AddAttribute(32, "ValidationFor", (Expression<Func<string>>)(() => Model.Room.RoomName));
                     form.AddAttribute(33, "Value", Model.Room.RoomName);
@@ -112,7 +112,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
                     form.CloseComponent();
 
                     form.OpenComponent<NumberBox<int>>(37);
-                    form.AddAttribute(38, "Label", (string)Localizer["Total Rooms"]);
+                    form.AddAttribute(38, "Label", Localizer["Total Rooms"]);
                     form.AddAttribute(39, "FormGroupClass", "col-3");
                     form.AddAttribute(40, "ValidationFor", (Expression<Func<int>>)(() => Model.Room.Availability));
                     // Min is passed as a string attribute. It limits the browser input only and
@@ -124,7 +124,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
                     form.CloseComponent();
 
                     form.OpenComponent<IDnValuePairSelectBox<int>>(46);
-                    form.AddAttribute(47, "Label", (string)Localizer["Bed Type"]);
+                    form.AddAttribute(47, "Label", Localizer["Bed Type"]);
                     form.AddAttribute(48, "FormGroupClass", "col-3 pl-2");
                     form.AddAttribute(49, "ValidationFor", (Expression<Func<int>>)(() => Model.Room.BedTypeID));
                     form.AddAttribute(50, "Source", BedTypes);
@@ -134,7 +134,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
                     form.CloseComponent();
 
                     form.OpenComponent<NumberBox<int>>(55);
-                    form.AddAttribute(56, "Label", (string)Localizer["Adults"]);
+                    form.AddAttribute(56, "Label", Localizer["Adults"]);
                     form.AddAttribute(57, "FormGroupClass", "col-3 pl-2");
                     form.AddAttribute(58, "ValidationFor", (Expression<Func<int>>)(() => Model.Room.Adults));
                     form.AddAttribute(59, "Min", "0");
@@ -144,7 +144,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
                     form.CloseComponent();
 
                     form.OpenComponent<NumberBox<int>>(64);
-                    form.AddAttribute(65, "Label", (string)Localizer["Childs"]);
+                    form.AddAttribute(65, "Label", Localizer["Childs"]);
                     form.AddAttribute(66, "FormGroupClass", "col-3 pl-2");
                     form.AddAttribute(67, "ValidationFor", (Expression<Func<int>>)(() => Model.Room.Children));
                     form.AddAttribute(68, "Min", "0");
@@ -191,19 +191,19 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
                     {
                         header.OpenElement(96, "th");
                         header.AddAttribute(97, "scope", "col");
-                        header.AddContent(98, (string)Localizer["Meal Type"]);
+                        header.AddContent(98, Localizer["Meal Type"]);
                         header.CloseElement();
                         header.OpenElement(100, "th");
                         header.AddAttribute(101, "scope", "col");
-                        header.AddContent(102, (string)Localizer["Price"]);
+                        header.AddContent(102, Localizer["Price"]);
                         header.CloseElement();
                         header.OpenElement(104, "th");
                         header.AddAttribute(105, "scope", "col");
-                        header.AddContent(106, (string)Localizer["Tax category"]);
+                        header.AddContent(106, Localizer["Tax category"]);
                         header.CloseElement();
                         header.OpenElement(108, "th");
                         header.AddAttribute(109, "scope", "col");
-                        header.AddContent(110, (string)Localizer["Inc Tax"]);
+                        header.AddContent(110, Localizer["Inc Tax"]);
                         header.CloseElement();
                         header.AddMarkupContent(111, "<th style=\"width: 50px\"></th>");
                     }));
@@ -223,7 +223,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
                         cells.OpenElement(120, "td");
                         cells.OpenComponent<InputNumber<decimal?>>(121);
                         cells.AddAttribute(122, "class", "form-control");
-                        cells.AddAttribute(123, "placeholder", (string)Localizer["Price"]);
+                        cells.AddAttribute(123, "placeholder", Localizer["Price"]);
                         cells.AddAttribute(124, "Value", row.Price);
                         cells.AddAttribute(125, "ValueChanged", EventCallback.Factory.Create<decimal?>(this, value => row.Price = value));
                         cells.AddAttribute(126, "ValueExpression", (Expression<Func<decimal?>>)(() => row.Price));
@@ -278,7 +278,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
                         footer.OpenElement(154, "td");
                         footer.OpenComponent<InputNumber<decimal?>>(155);
                         footer.AddAttribute(156, "class", "form-control");
-                        footer.AddAttribute(157, "placeholder", (string)Localizer["Price"]);
+                        footer.AddAttribute(157, "placeholder", Localizer["Price"]);
                         footer.AddAttribute(158, "ValidationFor", "()=>NewPrice.Price");
                         footer.AddAttribute(159, "Value", NewPrice.Price);
                         footer.AddAttribute(160, "ValueChanged", EventCallback.Factory.Create<decimal?>(this, value => NewPrice.Price = value));
@@ -324,7 +324,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
                     form.OpenElement(184, "button");
                     form.AddAttribute(185, "type", "submit");
                     form.AddAttribute(186, "class", "btn btn-secondary  pt-3 pb-3 pl-5 pr-5 rounded  mx-auto");
-                    form.AddContent(187, (string)Localizer["Save"]);
+                    form.AddContent(187, Localizer["Save"]);
                     form.CloseElement();
                     form.CloseElement();
 
