@@ -46,15 +46,15 @@ namespace Galvelin.Client
                 // Unmatched addresses sit outside AuthorizeRouteView, so this wrapper supplies the
                 // authentication state WebLayout may read.
                 notFound.OpenComponent<CascadingAuthenticationState>(9);
-                notFound.AddAttribute(10, "ChildContent", new RenderFragment(authState =>
+                notFound.AddAttribute(10, "ChildContent", new RenderFragment(childContent =>
                 {
-                    authState.OpenComponent<LayoutView>(11);
-                    authState.AddAttribute(12, "Layout", typeof(WebLayout));
-                    authState.AddAttribute(13, "ChildContent", new RenderFragment(content =>
+                    childContent.OpenComponent<LayoutView>(11);
+                    childContent.AddAttribute(12, "Layout", typeof(WebLayout));
+                    childContent.AddAttribute(13, "ChildContent", new RenderFragment(content =>
                     {
                         content.AddMarkupContent(14, "<p>Sorry, there's nothing at this address.</p>");
                     }));
-                    authState.CloseComponent();
+                    childContent.CloseComponent();
                 }));
                 notFound.CloseComponent();
             }));

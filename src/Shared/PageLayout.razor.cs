@@ -271,9 +271,9 @@ namespace Galvelin.Client.Shared
         {
             // The cast needs the in-process runtime, which Blazor WebAssembly provides; under a
             // server-side runtime the cast throws InvalidCastException.
-            var _JSRuntime = (IJSInProcessRuntime)JSRuntime;
-            _JSRuntime.InvokeVoid("blazorCulture.set", lang);
-            _JSRuntime.InvokeVoid("blazorDirection.set", dir);
+            var inProcessRuntime = (IJSInProcessRuntime)JSRuntime;
+            inProcessRuntime.InvokeVoid("blazorCulture.set", lang);
+            inProcessRuntime.InvokeVoid("blazorDirection.set", dir);
             Nav.NavigateTo(Nav.Uri, true);
         }
 

@@ -338,8 +338,8 @@ namespace Galvelin.Client.Shared
 			{
 				// The code is placed in the query string unescaped, so characters such as "&" or
 				// "=" in it change the query sent.
-				var getDiscount = (await RestService.GetAsync<PromocodeDiscountModel>("booking/get-promocode-id", $"promocode={promocode}", false))?.PromocodeID;
-				if (getDiscount is not null && getDiscount > 0)
+				var promocodeId = (await RestService.GetAsync<PromocodeDiscountModel>("booking/get-promocode-id", $"promocode={promocode}", false))?.PromocodeID;
+				if (promocodeId is not null && promocodeId > 0)
 					return true;
 
 				await JS.ErrorMessage("Please check your promocode", "Promocode Not Valid");
@@ -362,8 +362,8 @@ namespace Galvelin.Client.Shared
 
 			// TimeSpan.Days truncates, so a check-out under 24 hours after check-in counts as 0
 			// nights and is rejected.
-			var day = (Model.CheckoutDate.Value) - Model.CheckinDate.Value;
-			if (day.Days <= 0)
+			var stay = Model.CheckoutDate.Value - Model.CheckinDate.Value;
+			if (stay.Days <= 0)
 			{
 				await JS.ErrorMessage("Please Enter Valid Checkin and Checkout date", "");
 				return false;

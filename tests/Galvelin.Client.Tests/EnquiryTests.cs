@@ -3,6 +3,7 @@ using Galvelin.Client.Pages.Dashboard.Activity;
 using Galvelin.Client.Pages.Web;
 using Galvelin.CommonModel;
 using Galvelin.Component.Services;
+using Galvelin.Shared.Enum;
 using Galvelin.Shared.Models;
 using Galvelin.Shared.Tables;
 using Microsoft.Extensions.DependencyInjection;
@@ -29,7 +30,7 @@ public class EnquiryTests
 
         page.WaitForAssertion(() => Assert.Equal(Submitted, ctx.JSInterop.VerifyInvoke("SuccessMessage").Arguments[0]));
         var enquiry = Assert.Single(await Enquiries(ctx));
-        Assert.Equal(("Deng", "Airport pick-up", 0, DateTime.Today), (enquiry.FirstName, enquiry.Subject, enquiry.Status, enquiry.Date.Value.Date));
+        Assert.Equal(("Deng", "Airport pick-up", (int)ContactUsStatus.Pending, DateTime.Today), (enquiry.FirstName, enquiry.Subject, enquiry.Status, enquiry.Date.Value.Date));
     }
 
     [Fact]
@@ -47,7 +48,7 @@ public class EnquiryTests
 
         page.WaitForAssertion(() => Assert.Equal(Submitted, ctx.JSInterop.VerifyInvoke("SuccessMessage").Arguments[0]));
         var enquiry = Assert.Single(await Enquiries(ctx));
-        Assert.Equal(("A room for 40 on 3 May?", null, 0), (enquiry.Message, enquiry.Subject, enquiry.Status));
+        Assert.Equal(("A room for 40 on 3 May?", null, (int)ContactUsStatus.Pending), (enquiry.Message, enquiry.Subject, enquiry.Status));
     }
 
     [Fact]

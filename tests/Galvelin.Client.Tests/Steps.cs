@@ -4,6 +4,7 @@ using Bunit.TestDoubles;
 using Galvelin.Client.Pages.Web;
 using Galvelin.CommonModel;
 using Galvelin.Component.Services;
+using Galvelin.Shared.Enum;
 using Galvelin.Shared.Models;
 using Galvelin.Shared.Tables;
 using Microsoft.AspNetCore.Components;
@@ -88,7 +89,7 @@ internal static class Hotel
         (await staff.PostAsJsonAsync("room/save", new RoomModel
         {
             Room = new Room { RoomName = name, Availability = rooms, BedTypeID = 1, Adults = 2 },
-            Prices = { new RoomPrice { MealTypeID = 1, Price = price, TaxCategoryID = taxCategoryId, IncTax = incTax } },
+            Prices = { new RoomPrice { MealTypeID = (int)MealTypes.Breakfast, Price = price, TaxCategoryID = taxCategoryId, IncTax = incTax } },
         })).EnsureSuccessStatusCode();
         var found = await (await staff.PostAsJsonAsync("booking/search-rooms", new SearchRoomPostModel { CheckinDate = Night, CheckoutDate = Night.AddDays(1), Rooms = 1 }))
             .Content.ReadFromJsonAsync<ReservationModel>();

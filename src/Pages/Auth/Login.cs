@@ -1,5 +1,3 @@
-#pragma warning disable 1591
-
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;

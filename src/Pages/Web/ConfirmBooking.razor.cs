@@ -520,18 +520,18 @@ namespace Galvelin.Client.Pages.Web
         /// </summary>
         protected override async Task OnInitializedAsync()
         {
-            var getSearchData = await _localstorage.GetItemAsync<SearchRoomPostModel>("SearchData");
+            var searchData = await _localstorage.GetItemAsync<SearchRoomPostModel>("SearchData");
 
 
 
             // With no saved search data the booking dates stay unset.
-            if (getSearchData != null)
+            if (searchData != null)
             {
-                BookingDetails.Booking.CheckIn = getSearchData.CheckinDate;
-                BookingDetails.Booking.CheckOut = getSearchData.CheckoutDate;
-                BookingDetails.Booking.Adults = getSearchData.Adults;
-                BookingDetails.Booking.Child = getSearchData.Childs;
-                BookingDetails.Promocode = getSearchData.Promocode;
+                BookingDetails.Booking.CheckIn = searchData.CheckinDate;
+                BookingDetails.Booking.CheckOut = searchData.CheckoutDate;
+                BookingDetails.Booking.Adults = searchData.Adults;
+                BookingDetails.Booking.Child = searchData.Childs;
+                BookingDetails.Promocode = searchData.Promocode;
             }
             CartModel postModel = await _localstorage.GetItemAsync<CartModel>("cart");
 

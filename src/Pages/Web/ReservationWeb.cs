@@ -65,8 +65,7 @@ namespace Galvelin.Client.Pages.Web
         /// </summary>
         private async Task SearchData()
         {
-            var data = await _localStorage.GetItemAsync<SearchRoomPostModel>("SearchData");
-            PM = data;
+            PM = await _localStorage.GetItemAsync<SearchRoomPostModel>("SearchData");
             // With no saved search there is no request and no scroll, and the rooms already shown
             // stay as they were.
             if (PM != null)

@@ -10,6 +10,7 @@ using Galvelin.Client.Shared;
 using Galvelin.Component;
 using Galvelin.Component.Helpers;
 using Galvelin.Component.Services;
+using Galvelin.Shared.Enum;
 using Galvelin.Shared.Models;
 using Galvelin.Shared.Resources;
 using Galvelin.Shared.Tables;
@@ -127,9 +128,9 @@ namespace Galvelin.Client.Pages.Dashboard.Activity
 
             builder.OpenElement(79, "div");
             builder.AddAttribute(80, "class", "form-group p-0 mt-2 text-center mb-4");
-            // The submit button is rendered only while Status is 0. Any other status leaves no way
-            // to submit, so the form can only be cancelled.
-            if (Model.Status == 0)
+            // The submit button is rendered only while the enquiry is Pending. Any other status
+            // leaves no way to submit, so the form can only be cancelled.
+            if (Model.Status == (int)ContactUsStatus.Pending)
             {
                 builder.OpenElement(81, "button");
                 builder.AddAttribute(82, "type", "submit");

@@ -177,12 +177,12 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
 
             // A null result counts as failure: the page stays open with the entered values and no
             // success message.
-            var r = await RestService.PostAsync<SuccessResponse, Event>("event/save", Model, true);
-            if (r != null)
+            var response = await RestService.PostAsync<SuccessResponse, Event>("event/save", Model, true);
+            if (response != null)
             {
                 // The response message is used as a localization key, so the server's text is
                 // looked up in the client's resources.
-                await JS.SuccessMessage(Localizer[r.ResponseMessage], r.ResponseTitle, "");
+                await JS.SuccessMessage(Localizer[response.ResponseMessage], response.ResponseTitle, "");
                 Nav.NavigateTo("event-master");
             }
         }

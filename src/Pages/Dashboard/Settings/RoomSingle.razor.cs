@@ -370,7 +370,7 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
         {
             // ImageRef is set by the reference capture during rendering, so this depends on the
             // form having rendered at least once.
-            Model.Room.MediaID = await ImageRef.UploadImage(); ;
+            Model.Room.MediaID = await ImageRef.UploadImage();
             var output = await RestService.PostAsync<SuccessResponse, RoomModel>("room/save", Model);
 
             // A null response leaves the user on the page with their edits intact. Navigation
