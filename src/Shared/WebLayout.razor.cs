@@ -121,9 +121,9 @@ namespace Galvelin.Client.Shared
             builder.AddAttribute(58, "id", "navbarSupportedContent");
             builder.OpenElement(59, "ul");
             builder.AddAttribute(60, "class", "navbar-nav ml-auto ");
-            // Each AddNavItem uses nine sequence numbers, from sequence to sequence + 8, with the
-            // separator taking the next one. Home uses 61 to 69 and its separator 70, so Rooms
-            // starts at 71. Any change to the numbers used in AddNavItem means every start value
+            // Each AddNavItem uses eight sequence numbers, from sequence to sequence + 7, with the
+            // separator taking the next one. Home uses 61 to 68 and its separator 69, so Rooms
+            // starts at 70. Any change to the numbers used in AddNavItem means every start value
             // and separator number here must shift too. Otherwise sequence numbers collide and
             // diffing breaks.
             AddNavItem(builder, 61, "/", "HOME");
@@ -168,7 +168,7 @@ namespace Galvelin.Client.Shared
 
         /// <summary>
         /// Renders one li containing a NavLink. It uses sequence numbers sequence through sequence
-        /// + 8; these must stay constant and unique across calls so the renderer can diff the
+        /// + 7; these must stay constant and unique across calls so the renderer can diff the
         /// items.
         /// </summary>
         private static void AddNavItem(RenderTreeBuilder builder, int sequence, string href, string text)

@@ -11,7 +11,7 @@ using Microsoft.JSInterop;
 namespace Galvelin.Client.Tests;
 
 /// <summary>
-/// The calls of the site's browser functions (wwwroot/js/site.js) that carry a job's data, with
+/// The calls of the site's browser functions (wwwroot/js/site.js) that carry a page's data, with
 /// the browser's part played by the test.
 /// </summary>
 public class BrowserCallsTests

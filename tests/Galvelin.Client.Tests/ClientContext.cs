@@ -55,7 +55,7 @@ public class ClientContext : BunitContext
 
     /// <summary>
     /// Signs in through the API and keeps the answer where the client's auth state provider keeps
-    /// it, so RestService sends its token. Staff sign in to their first branch.
+    /// it, so RestService sends its token. Staff name their branch.
     /// </summary>
     public async Task SignIn(string username, string password, int branchId = 0) =>
         await Storage.SetItemAsync(RestService.UserStorageKey, await Login(username, password, branchId));

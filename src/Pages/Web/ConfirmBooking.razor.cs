@@ -129,8 +129,8 @@ namespace Galvelin.Client.Pages.Web
                 content.CloseElement();
                 content.CloseElement();
 
-                // These four closes match the four divs opened after the "stay details" comment.
-                // Adding or removing a Div call here means adjusting the closes too.
+                // These four closes end the ul and the card-text, card-body and check-in-info divs.
+                // The booking-report row stays open for the booked-room card and closes after it.
                 content.CloseElement();
                 content.CloseElement();
                 content.CloseElement();

@@ -88,8 +88,7 @@ namespace Galvelin.Client.Pages.Web
 			// This tells the renderer that onchange writes back to "value", so the diff keeps the
 			// typed value in step with the model.
 			builder.SetUpdatesAttributeName("value");
-			// Every option reuses sequences 8 to 10. That only works because the list is fixed and
-			// rendered in the same order every time.
+			// Every option reuses sequences 8 to 10.
 			foreach (var title in Titles)
 			{
 				// Each option's value is its text, but "-Select-" has an empty value, so choosing

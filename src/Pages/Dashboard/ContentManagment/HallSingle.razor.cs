@@ -95,7 +95,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
                     formBuilder.CloseElement();
                     formBuilder.OpenComponent<Image>(39);
                     // Passes the stored media id so an existing image is shown when editing; it is
-                    // 0 or empty for a new hall.
+                    // null for a new hall.
                     formBuilder.AddAttribute(40, "MediaID", Model.MediaID);
                     formBuilder.AddAttribute(41, "FolderName", "hall");
                     formBuilder.AddAttribute(42, "DivClass", "col-12 p-0");

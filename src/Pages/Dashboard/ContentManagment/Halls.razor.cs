@@ -34,7 +34,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         private IRestService RestService { get; set; }
         /// <summary>
         /// Kept across calls so the current page index and search string travel together; a new
-        /// search keeps the current page index rather than resetting it.
+        /// search starts again at the first page.
         /// </summary>
         PagedListPostModel searchModel = new PagedListPostModel();
         /// <summary>
@@ -53,8 +53,6 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
             builder.AddAttribute(1, "Title", Localizer["Halls"]);
             builder.AddAttribute(2, "AddPageURL", "hall");
             builder.AddAttribute(3, "ShowSearch", true);
-            // Each search posts the whole search model, so the page index last chosen in the pager
-            // is sent along with the new text.
             builder.AddAttribute(4, "OnSearch", EventCallback.Factory.Create<string>(this, SearchData));
             builder.AddAttribute(5, "ChildContent", (RenderFragment)(childBuilder =>
             {

@@ -163,7 +163,7 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
 
         /// <summary>
         /// Id is 0 on the bare /news route, so the model stays a fresh News and the form starts
-        /// empty; any other Id loads the stored item before first render.
+        /// empty; any other Id loads the stored item.
         /// </summary>
         protected override async Task OnInitializedAsync()
         {

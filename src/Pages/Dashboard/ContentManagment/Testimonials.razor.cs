@@ -30,8 +30,8 @@ namespace Galvelin.Client.Pages.Dashboard.ContentManagment
         [Inject] IRestService RestService { get; set; }
 
         /// <summary>
-        /// Holds the paging state sent to the server; only PageIndex is changed here, so other
-        /// fields keep their defaults.
+        /// Holds the paging and search state sent to the server; PageIndex and SearchString are
+        /// changed here, so PageSize keeps its default.
         /// </summary>
         PagedListPostModel searchModel = new PagedListPostModel();
         /// <summary>

@@ -146,8 +146,8 @@ namespace Galvelin.Client.Pages.Dashboard.Settings
                     form.OpenElement(66, "input");
                     form.AddAttribute(67, "type", "checkbox");
                     form.AddAttribute(68, "class", "form-check-input");
-                    // For a bool, BindConverter gives true or null, so the "checked" attribute is
-                    // added or left out rather than set to "False".
+                    // For a bool, BindConverter gives the bool itself, and a false attribute is left
+                    // out, so "checked" is added or left out rather than set to "False".
                     form.AddAttribute(69, "checked", BindConverter.FormatValue(Model.IsActive));
                     // The binder starts from the current IsActive value and writes the box state
                     // back to Model on change.
